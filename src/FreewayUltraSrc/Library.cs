@@ -229,8 +229,8 @@ namespace FreewayUltra {
             si.Title = "Refresh Library";
             menu.MenuList.Add(si);
             int picLabel = owner.findPic("albumart");
-            if (picLabel > -1 && owner.picBox[picLabel].ImageLocation != "skins\\" + frmSkin.settings[0] + "\\defaultalbumart.jpg")
-                owner.picBox[picLabel].ImageLocation = "skins\\" + frmSkin.settings[0] + "\\defaultalbumart.jpg";
+            if (picLabel > -1 && owner.picBox[picLabel].ImageLocation != "skins/" + frmSkin.settings[0] + "/defaultalbumart.jpg")
+                owner.picBox[picLabel].ImageLocation = "skins/" + frmSkin.settings[0] + "/defaultalbumart.jpg";
             menu.DisplayMenu(0, "{TITLE}");
         }
     }

@@ -67,11 +67,11 @@ namespace FreewayUltra {
 
             Font f;
             if(frmSkin.xMult > frmSkin.yMult) {
-                f = new Font(label.Font.FontFamily, label.Font.Size * frmSkin.yMult, label.Font.Style);
+                f = new Font(label.Font.FontFamily, (float)(label.Font.Size * frmSkin.yMult), label.Font.Style);
                 w = frmSkin.ScaleY(w);
             }
             else {
-                f = new Font(label.Font.FontFamily, label.Font.Size * frmSkin.yMult, label.Font.Style);
+                f = new Font(label.Font.FontFamily, (float)(label.Font.Size * frmSkin.yMult), label.Font.Style);
                 w = frmSkin.ScaleX(w);
             }
 

@@ -236,7 +236,7 @@ namespace FreewayUltra
 						Thread.Sleep(100);
 					}
 					int num = SpawnForm("visual", this);
-					string[] array = curFile.Split(CreateArray("\\"), StringSplitOptions.None);
+					string[] array = curFile.Split(CreateArray(Path.DirectorySeparatorChar.ToString()), StringSplitOptions.None);
 					string[] array2 = array[array.GetUpperBound(0)].Split(CreateArray("."), StringSplitOptions.None);
 					marquee.ChangeMarquee(string.Join(".", array2, 0, array2.GetUpperBound(0)), false);
 					int hWnd = (int)forms[num].Handle;
@@ -244,7 +244,7 @@ namespace FreewayUltra
 					win32.SetParent(videoWindow, hWnd);
 					win32.SetParent((int)forms[num].picBox[0].Handle, hWnd);
 					win32.MoveWindow(videoWindow, 0, 0, forms[num].Width, forms[num].Height, true);
-					picBox[findPic("albumart")].ImageLocation = "skins\\" + settings[0] + "\\videoart.jpg";
+					picBox[findPic("albumart")].ImageLocation = "skins/" + settings[0] + "/videoart.jpg";
 				}
 				else
 				{
@@ -639,7 +639,7 @@ namespace FreewayUltra
 							forms[0].ClickButton("shuffle");
 						}
 						forms[num3].menu.MenuList.Clear();
-						using (IEnumerator enumerator = menu.MenuList.GetEnumerator())
+						IEnumerator enumerator = menu.MenuList.GetEnumerator();
 						{
 							while (enumerator.MoveNext())
 							{
@@ -723,9 +723,9 @@ namespace FreewayUltra
 				library.queryFields[2] = curArtist;
 				forms[index].PrintLabel("label", "title", "Albums by " + curArtist);
 				num = 3;
-				if (forms[index].picBox[forms[index].findPic("albumart")].ImageLocation != "skins\\" + settings[0] + "\\defaultalbumart.jpg")
+				if (forms[index].picBox[forms[index].findPic("albumart")].ImageLocation != "skins/" + settings[0] + "/defaultalbumart.jpg")
 				{
-					forms[index].picBox[forms[index].findPic("albumart")].ImageLocation = "skins\\" + settings[0] + "\\defaultalbumart.jpg";
+					forms[index].picBox[forms[index].findPic("albumart")].ImageLocation = "skins/" + settings[0] + "/defaultalbumart.jpg";
 				}
 				library.currentQuery = library.QuerySongList(library.currentQuery, library.queryFields);
 				library.currentQuery.Sort(new SortClass(library.libState, true));
@@ -878,7 +878,7 @@ namespace FreewayUltra
 				else
 				{
 					StreamWriter streamWriter = new StreamWriter(fnPlaylist);
-					using (IEnumerator enumerator2 = menu.MenuList.GetEnumerator())
+					IEnumerator enumerator2 = menu.MenuList.GetEnumerator();
 					{
 						while (enumerator2.MoveNext())
 						{
@@ -973,21 +973,21 @@ namespace FreewayUltra
 				marquee = new Marquee(this, lblMarquee);
 			}
 			picBox = new PictureBox[100];
-			LoadBitmap(out picDown, "skins\\" + settings[0] + "\\screens\\" + formName + "_down.png");
-			LoadBitmap(out _picDown, "skins\\" + settings[0] + "\\screens\\" + formName + "_down.png");
-			LoadBitmap(out picOff, "skins\\" + settings[0] + "\\screens\\" + formName + "_off.png");
-			LoadBitmap(out _picOff, "skins\\" + settings[0] + "\\screens\\" + formName + "_off.png");
-			LoadBitmap(out picBg, "skins\\" + settings[0] + "\\screens\\" + formName + "_off.png");
-			LoadBitmap(out _picBg, "skins\\" + settings[0] + "\\screens\\" + formName + "_off.png");
-			if (File.Exists("skins\\" + settings[0] + "\\screens\\" + formName + "_on.png"))
+			LoadBitmap(out picDown, "skins/" + settings[0] + "/screens/" + formName + "_down.png");
+			LoadBitmap(out _picDown, "skins/" + settings[0] + "/screens/" + formName + "_down.png");
+			LoadBitmap(out picOff, "skins/" + settings[0] + "/screens/" + formName + "_off.png");
+			LoadBitmap(out _picOff, "skins/" + settings[0] + "/screens/" + formName + "_off.png");
+			LoadBitmap(out picBg, "skins/" + settings[0] + "/screens/" + formName + "_off.png");
+			LoadBitmap(out _picBg, "skins/" + settings[0] + "/screens/" + formName + "_off.png");
+			if (File.Exists("skins/" + settings[0] + "/screens/" + formName + "_on.png"))
 			{
-				LoadBitmap(out picOn, "skins\\" + settings[0] + "\\screens\\" + formName + "_on.png");
-				LoadBitmap(out _picOn, "skins\\" + settings[0] + "\\screens\\" + formName + "_on.png");
+				LoadBitmap(out picOn, "skins/" + settings[0] + "/screens/" + formName + "_on.png");
+				LoadBitmap(out _picOn, "skins/" + settings[0] + "/screens/" + formName + "_on.png");
 			}
 			else
 			{
-				LoadBitmap(out picOn, "skins\\" + settings[0] + "\\screens\\" + formName + "_down.png");
-				LoadBitmap(out _picOn, "skins\\" + settings[0] + "\\screens\\" + formName + "_down.png");
+				LoadBitmap(out picOn, "skins/" + settings[0] + "/screens/" + formName + "_down.png");
+				LoadBitmap(out _picOn, "skins/" + settings[0] + "/screens/" + formName + "_down.png");
 			}
 			if (formName == "main")
 			{
@@ -1013,7 +1013,7 @@ namespace FreewayUltra
 					picBox[num] = new PictureBox();
 					if (objectInfo.Name == "albumart")
 					{
-						picBox[num].ImageLocation = "skins\\" + settings[0] + "\\defaultalbumart.jpg";
+						picBox[num].ImageLocation = "skins/" + settings[0] + "/defaultalbumart.jpg";
 					}
 					picBox[num].Left = ScaleX(objectInfo.Left);
 					picBox[num].Top = ScaleY(objectInfo.Top);
@@ -1140,11 +1140,11 @@ namespace FreewayUltra
 						else if (xmlTextReader.Name == "yweather:condition")
 						{
 							PrintLabel("label", "curtemp", xmlTextReader.GetAttribute("temp") + '°');
-							picBox[findPic("current")].ImageLocation = "skins\\" + settings[0] + "\\weather\\" + xmlTextReader.GetAttribute("code") + ".png";
+							picBox[findPic("current")].ImageLocation = "skins/" + settings[0] + "/weather/" + xmlTextReader.GetAttribute("code") + ".png";
 						}
 						else if (xmlTextReader.Name == "yweather:forecast")
 						{
-							picBox[findPic("forecast" + num2)].ImageLocation = "skins\\" + settings[0] + "\\weather\\" + xmlTextReader.GetAttribute("code") + ".png";
+							picBox[findPic("forecast" + num2)].ImageLocation = "skins/" + settings[0] + "/weather/" + xmlTextReader.GetAttribute("code") + ".png";
 							PrintLabel("label", "day" + num2, xmlTextReader.GetAttribute("day"));
 							PrintLabel("label", "temp" + num2++, xmlTextReader.GetAttribute("high") + '°' + "/" + xmlTextReader.GetAttribute("low") + '°');
 						}
@@ -1307,7 +1307,7 @@ namespace FreewayUltra
 
 		private void LoadFlashMovie(string relfn)
 		{
-			flashCtl.LoadMovie(0, Application.StartupPath + "\\skins\\" + settings[0] + "\\" + relfn);
+			flashCtl.LoadMovie(0, Application.StartupPath + "/skins/" + settings[0] + "/" + relfn);
 		}
 
 		private void Picture_Clicked(object sender, MouseEventArgs e)
@@ -2016,7 +2016,7 @@ namespace FreewayUltra
 				forms[FindForm("osk")].PrintLabel("label", "input", "");
 				if (oskEntry != "")
 				{
-					StreamWriter streamWriter = new StreamWriter("playlists\\" + oskEntry + ".fpl");
+					StreamWriter streamWriter = new StreamWriter("playlists/" + oskEntry + ".fpl");
 					streamWriter.Close();
 					StartPlaylists();
 				}
@@ -2076,7 +2076,7 @@ namespace FreewayUltra
 			{
 				SWMplayer.Write("quit\n");
 				StreamWriter streamWriter = new StreamWriter("resume.fpl");
-				using (IEnumerator enumerator = forms[FindForm("curpls")].menu.MenuList.GetEnumerator())
+				IEnumerator enumerator = forms[FindForm("curpls")].menu.MenuList.GetEnumerator();
 				{
 					while (enumerator.MoveNext())
 					{
@@ -2178,7 +2178,7 @@ namespace FreewayUltra
 				return;
 			}
 			int num = SpawnForm("pictures", this);
-			string[] array = curPath.Split('\\');
+			string[] array = curPath.Split(Path.DirectorySeparatorChar);
 			forms[num].PrintLabel("label", "title", array[array.GetUpperBound(0)]);
 			forms[num].picturePath = curPath;
 			forms[num].ScrollPictures(0);
@@ -2390,7 +2390,7 @@ namespace FreewayUltra
 			}
 			if (artist == "" || album == "" || album == "Unknown Album")
 			{
-				return "skins\\" + settings[0] + "\\defaultalbumart.jpg";
+				return "skins/" + settings[0] + "/defaultalbumart.jpg";
 			}
 			artist = artist.ToUpper();
 			album = album.ToUpper();
@@ -2420,13 +2420,13 @@ namespace FreewayUltra
 					text = string.Concat(text, " ");
 				}
 			}
-			if (File.Exists("albumart\\" + text + ".jpg"))
+			if (File.Exists("albumart/" + text + ".jpg"))
 			{
-				return "albumart\\" + text + ".jpg";
+				return "albumart/" + text + ".jpg";
 			}
 			if (!frmSkin.HasInternet())
 			{
-				return "skins\\" + settings[0] + "\\defaultalbumart.jpg";
+				return "skins/" + settings[0] + "/defaultalbumart.jpg";
 			}
 			string text2 = "";
 			try
@@ -2440,24 +2440,24 @@ namespace FreewayUltra
 			}
 			catch
 			{
-				return "skins\\" + settings[0] + "\\defaultalbumart.jpg";
+				return "skins/" + settings[0] + "/defaultalbumart.jpg";
 			}
 			if (text2.IndexOf(".jpg") == -1)
 			{
-				return "skins\\" + settings[0] + "\\defaultalbumart.jpg";
+				return "skins/" + settings[0] + "/defaultalbumart.jpg";
 			}
 			int num = text2.IndexOf("<ASIN>");
 			text2 = text2.Substring(num + 6, 10);
 			try
 			{
 				WebClient webClient = new WebClient();
-				webClient.DownloadFile("http://ec1.images-amazon.com/images/P/" + text2 + ".01._AA240_SCLZZZZZZZ_.jpg", "albumart\\" + text + ".jpg");
+				webClient.DownloadFile("http://ec1.images-amazon.com/images/P/" + text2 + ".01._AA240_SCLZZZZZZZ_.jpg", "albumart/" + text + ".jpg");
 			}
 			catch
 			{
-				return "skins\\" + settings[0] + "\\defaultalbumart.jpg";
+				return "skins/" + settings[0] + "/defaultalbumart.jpg";
 			}
-			return "albumart\\" + text + ".jpg";
+			return "albumart/" + text + ".jpg";
 		}
 
 		public static ObjectInfo FakeObject()
@@ -2522,7 +2522,7 @@ namespace FreewayUltra
 			int num = -1;
 			menuItems = 0;
 			ArrayList arrayList = new ArrayList();
-			XmlTextReader xmlTextReader = new XmlTextReader("skins\\" + settings[0] + "\\skin.xml");
+			XmlTextReader xmlTextReader = new XmlTextReader("skins/" + settings[0] + "/skin.xml");
 			bool flag = false;
 			while (xmlTextReader.Read())
 			{
@@ -2679,13 +2679,13 @@ namespace FreewayUltra
 
 		public static string GetPathFromFile(string fullFileName)
 		{
-			string[] array = fullFileName.Split(CreateArray("\\"), StringSplitOptions.None);
-			return string.Join("\\", array, 0, array.GetUpperBound(0));
+			string[] array = fullFileName.Split(CreateArray(Path.DirectorySeparatorChar.ToString()), StringSplitOptions.None);
+			return string.Join(Path.DirectorySeparatorChar.ToString(), array, 0, array.GetUpperBound(0));
 		}
 
 		public static string GetFileFromPath(string fullFileName)
 		{
-			string[] array = fullFileName.Split(CreateArray("\\"), StringSplitOptions.None);
+			string[] array = fullFileName.Split(CreateArray(Path.DirectorySeparatorChar.ToString()), StringSplitOptions.None);
 			return array[array.GetUpperBound(0)];
 		}
 
@@ -2730,7 +2730,7 @@ namespace FreewayUltra
 					bool flag2 = false;
 					foreach (SongInfo allSong in Library.AllSongs)
 					{
-						if (allSong.Filename == fileInfo.FullName.ToLower())
+						if (allSong.Filename == fileInfo.FullName)
 						{
 							flag2 = true;
 							break;
@@ -2774,7 +2774,7 @@ namespace FreewayUltra
 						{
 							array4[4] = "*";
 						}
-						songInfo.Filename = fileInfo.FullName.ToLower();
+						songInfo.Filename = fileInfo.FullName;
 						songInfo.Artist = array4[1];
 						songInfo.Album = array4[2];
 						songInfo.Title = array4[0];
@@ -2813,7 +2813,7 @@ namespace FreewayUltra
 
 		public static string[] ReadID3Tag(string filePath)
 		{
-			string[] array = filePath.Split(CreateArray("\\"), StringSplitOptions.None);
+			string[] array = filePath.Split(CreateArray(Path.DirectorySeparatorChar.ToString()), StringSplitOptions.None);
 			string[] array2 = CreateArray(array[array.GetUpperBound(0)], "Unknown Artist", "", "", "");
 			try
 			{
@@ -3036,7 +3036,7 @@ namespace FreewayUltra
 
 		public static string[] ReadM4ATag(string filePath)
 		{
-			string[] array = filePath.Split(CreateArray("\\"), StringSplitOptions.None);
+			string[] array = filePath.Split(CreateArray(Path.DirectorySeparatorChar.ToString()), StringSplitOptions.None);
 			string[] array2 = CreateArray(array[array.GetUpperBound(0)], "Unknown Artist", "", "", "");
 			try
 			{
@@ -3111,7 +3111,7 @@ namespace FreewayUltra
 
 		public static string[] ReadOggTag(string filePath)
 		{
-			string[] array = filePath.Split(CreateArray("\\"), StringSplitOptions.None);
+			string[] array = filePath.Split(CreateArray(Path.DirectorySeparatorChar.ToString()), StringSplitOptions.None);
 			string[] array2 = CreateArray(array[array.GetUpperBound(0)], "Unknown Artist", "", "", "");
 			try
 			{
@@ -3192,7 +3192,7 @@ namespace FreewayUltra
 			StreamWriter streamWriter;
 			bool flag;
 			StreamReader streamReader;
-			if (!File.Exists("mplayer\\mplayer.exe"))
+			if (!File.Exists("mplayer/mplayer.exe"))
 			{
 				MessageBox.Show("Please obtain a copy of mplayer from http://www.mplayerhq.hu/ and place it in a subdirectory called \"mplayer\" within the Freeway directory.");
 				return;
@@ -3201,7 +3201,7 @@ namespace FreewayUltra
 			pMplayer.StartInfo.UseShellExecute = false;
 			pMplayer.StartInfo.RedirectStandardOutput = true;
 			pMplayer.StartInfo.RedirectStandardInput = true;
-			pMplayer.StartInfo.FileName = "mplayer\\mplayer.exe";
+			pMplayer.StartInfo.FileName = "mplayer/mplayer.exe";
 			pMplayer.StartInfo.Arguments = "-noborder  -slave -msglevel all=6 -idle -nokeepaspect";
 			pMplayer.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 			pMplayer.StartInfo.CreateNoWindow = true;
@@ -3232,6 +3232,7 @@ namespace FreewayUltra
 				num = -1;
 				if (array[0] == "skin")
 				{
+					flag = false;
 					num = 0;
 				}
 				else if (array[0] == "zipcode")
@@ -3240,22 +3241,27 @@ namespace FreewayUltra
 				}
 				else if (array[0] == "musicdir")
 				{
+					flag = false;
 					num = 2;
 				}
 				else if (array[0] == "videodir")
 				{
+					flag = false;
 					num = 3;
 				}
 				else if (array[0] == "iguidanceexe")
 				{
+					flag = false;
 					num = 4;
 				}
 				else if (array[0] == "freedriveexe")
 				{
+					flag = false;
 					num = 5;
 				}
 				else if (array[0] == "mappointexe")
 				{
+					flag = false;
 					num = 6;
 				}
 				else if (array[0] == "gpssoftware")
@@ -3284,6 +3290,7 @@ namespace FreewayUltra
 				}
 				else if (array[0] == "picturesdir")
 				{
+					flag = false;
 					num = 13;
 				}
 				else if (array[0] == "picturepatterns")

@@ -2,23 +2,36 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using FreewayUltra;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCaseOrderer("FreewayUltra.Tests.QuitLast", "FreewayUltra.Tests")]
 
 namespace FreewayUltra.Tests {
     [CollectionDefinition("Program")]
     public class ProgramCollection : ICollectionFixture<ProgramFixture> { }
+
+    // Quitting ends the program that every test runs in: that test comes last.
+    public class QuitLast : ITestCaseOrderer {
+        public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> testCases) where T : ITestCase {
+            return testCases.OrderBy(t => t.TestMethod.Method.Name.StartsWith("Quit") ? 1 : 0);
+        }
+    }
 
     // Starts Freeway Ultra once, as its users start it: frmSkin.Main in a fresh program folder
     // (the build's skins, playlists/ and albumart/, no freeway.ini, no library.xml) whose
     // mplayer/mplayer.exe records the commands it is sent in mplayer.log.
     public class ProgramFixture : IDisposable {
         public readonly string Folder, Music, Videos, Pictures;
+        public readonly frmSkin StartQuestion;
 
         public ProgramFixture() {
             string build = Path.GetDirectoryName(typeof(frmSkin).Assembly.Location);
@@ -40,6 +53,7 @@ namespace FreewayUltra.Tests {
             program.IsBackground = true;
             program.Start();
             WaitFor(() => frmSkin.forms[0] != null && frmSkin.forms[0].IsHandleCreated && Open("yesorno") != null);
+            StartQuestion = Open("yesorno");
             frmSkin.settings[2] = Music;
             frmSkin.settings[3] = Videos;
             frmSkin.settings[13] = Pictures;

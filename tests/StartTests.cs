@@ -22,7 +22,8 @@ namespace FreewayUltra.Tests {
             foreach (string label in new[] { "artist", "album", "totalplays", "time", "date" })
                 Assert.True(program.Printed(main, label), label);
             Assert.Equal("Welcome to Freeway", ((frmSkin.ObjectInfo)ProgramFixture.Field(ProgramFixture.Field(main, "marquee"), "label")).Caption);
-            Assert.True(program.Open("yesorno").Visible);
+            Assert.NotNull(program.StartQuestion);
+            Assert.True(program.Printed(program.StartQuestion, "message"));
         }
     }
 }

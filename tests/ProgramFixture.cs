@@ -32,6 +32,8 @@ namespace FreewayUltra.Tests {
     public class ProgramFixture : IDisposable {
         public readonly string Folder, Music, Videos, Pictures;
         public readonly frmSkin StartQuestion;
+        public readonly Bitmap StartScreen;
+        public readonly string StartMarquee;
 
         public ProgramFixture() {
             string build = Path.GetDirectoryName(typeof(frmSkin).Assembly.Location);
@@ -54,6 +56,8 @@ namespace FreewayUltra.Tests {
             program.Start();
             WaitFor(() => frmSkin.forms[0] != null && frmSkin.forms[0].IsHandleCreated && Open("yesorno") != null);
             StartQuestion = Open("yesorno");
+            StartScreen = Screen(frmSkin.forms[0]);
+            StartMarquee = ((frmSkin.ObjectInfo)Field(Field(frmSkin.forms[0], "marquee"), "label")).Caption;
             frmSkin.settings[2] = Music;
             frmSkin.settings[3] = Videos;
             frmSkin.settings[13] = Pictures;
@@ -136,11 +140,11 @@ namespace FreewayUltra.Tests {
         }
 
         // Whether a label's rectangle holds pixels of its text colour.
-        public bool Printed(frmSkin form, string label) {
+        public bool Printed(frmSkin form, string label, Bitmap shown = null) {
             foreach (frmSkin.ObjectInfo o in form.skinInfo) {
                 if (o.Name != label || o.Type == "button") continue;
                 Color color = ((SolidBrush)o.Brush).Color;
-                using (Bitmap shot = Screen(form))
+                using (Bitmap shot = shown ?? Screen(form))
                     for (int x = o.Left; x < o.Left + o.Width && x < shot.Width; x++)
                         for (int y = o.Top; y < o.Top + o.Height && y < shot.Height; y++)
                             if (shot.GetPixel(x, y).ToArgb() == color.ToArgb()) return true;
@@ -150,7 +154,7 @@ namespace FreewayUltra.Tests {
         }
 
         public void Dispose() {
-            try { Run(() => Application.ExitThread()); } catch { }
+            try { frmSkin.forms[0].BeginInvoke((Action)Application.ExitThread); } catch { }
         }
     }
 }

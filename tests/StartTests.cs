@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using FreewayUltra;
 using Xunit;
@@ -20,8 +21,8 @@ namespace FreewayUltra.Tests {
             Assert.True(frmSkin.content[2] > 0 && frmSkin.content[3] > 0);
             frmSkin main = frmSkin.forms[0];
             foreach (string label in new[] { "artist", "album", "totalplays", "time", "date" })
-                Assert.True(program.Printed(main, label), label);
-            Assert.Equal("Welcome to Freeway", ((frmSkin.ObjectInfo)ProgramFixture.Field(ProgramFixture.Field(main, "marquee"), "label")).Caption);
+                Assert.True(program.Printed(main, label, (Bitmap)program.StartScreen.Clone()), label);
+            Assert.Equal("Welcome to Freeway", program.StartMarquee);
             Assert.NotNull(program.StartQuestion);
             Assert.True(program.Printed(program.StartQuestion, "message"));
         }

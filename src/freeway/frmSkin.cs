@@ -968,10 +968,6 @@ namespace FreewayUltra
 			ObjectInfo lblMarquee = default(ObjectInfo);
 			lblMarquee.Left = -1;
 			skinInfo = GetSkinInfo(formName, out int menuItems, ref lblMarquee, ref btnProgressBar, ref posn);
-			if (lblMarquee.Left > -1)
-			{
-				marquee = new Marquee(this, lblMarquee);
-			}
 			picBox = new PictureBox[100];
 			LoadBitmap(out picDown, "skins/" + settings[0] + "/screens/" + formName + "_down.png");
 			LoadBitmap(out _picDown, "skins/" + settings[0] + "/screens/" + formName + "_down.png");
@@ -1002,6 +998,10 @@ namespace FreewayUltra
 					content[2] = ScaleX(content[2]);
 					content[3] = ScaleY(content[3]);
 				}
+			}
+			if (lblMarquee.Left > -1)
+			{
+				marquee = new Marquee(this, lblMarquee);
 			}
 			int num = 0;
 			foreach (object item in skinInfo)

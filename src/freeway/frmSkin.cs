@@ -235,7 +235,7 @@ namespace FreewayUltra
 					{
 						Thread.Sleep(100);
 					}
-					int num = SpawnForm("visual", this);
+					int num = (int)Invoke(new Func<int>(() => SpawnForm("visual", this)));
 					string[] array = curFile.Split(CreateArray(Path.DirectorySeparatorChar.ToString()), StringSplitOptions.None);
 					string[] array2 = array[array.GetUpperBound(0)].Split(CreateArray("."), StringSplitOptions.None);
 					marquee.ChangeMarquee(string.Join(".", array2, 0, array2.GetUpperBound(0)), false);

@@ -2975,6 +2975,7 @@ namespace FreewayUltra
 				forms[i].Show();
 				topWindow = i;
 				forms[i].Activate();
+				forms[i].BringToFront();
 				if (formName == "gps")
 				{
 					win32.ShowWindow(GPSWindow, 1);

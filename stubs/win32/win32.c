@@ -152,6 +152,11 @@ static Window ParentOf(Window window) {
     return parent;
 }
 
+/* On Windows another program's window set into a window paints over the windows beside it, lacking
+ * WS_CLIPSIBLINGS, while they get the clicks. Here it stays on top of them and lets clicks through to
+ * them, until SetWindowLong gives it WS_CLIPSIBLINGS. */
+static Window overSiblings;
+
 /* A Windows Forms control's handle is its client window; its parent is the control's outer window,
  * which is what moves. Another program's top-level window moves by itself. */
 int SetParent(int child, int newParent) {
@@ -159,11 +164,16 @@ int SetParent(int child, int newParent) {
     if (!d || !child) return 0;
     Window root = DefaultRootWindow(d), window = child, parent = ParentOf(child);
     if (parent != root && parent != 0) window = parent;
+    else if (newParent) {
+        XShapeCombineRectangles(d, window, ShapeInput, 0, 0, NULL, 0, ShapeSet, Unsorted);
+        overSiblings = window;
+    }
     Window oldParent = ParentOf(window);
     int x, y;
     unsigned w, h, border, depth;
     XGetGeometry(d, window, &root, &x, &y, &w, &h, &border, &depth);
     XReparentWindow(d, window, newParent ? (Window)newParent : root, x, y);
+    if (overSiblings && window != overSiblings && ParentOf(overSiblings) == (Window)newParent) XRaiseWindow(d, overSiblings);
     XSync(d, False);
     return oldParent == root ? 0 : (int)oldParent;
 }
@@ -251,8 +261,16 @@ void *PostMessage(void *window, int message, int wParam, int lParam) {
     return (void *)1;
 }
 
-/* Window styles have no X counterpart. */
+/* Window styles have no X counterpart, but for WS_CLIPSIBLINGS (see SetParent). */
+#define GWL_STYLE -16
+#define WS_CLIPSIBLINGS 0x04000000
+
 void *SetWindowLong(void *window, int index, int value) {
+    Display *d = GetDisplay();
+    if (!d || !window || index != GWL_STYLE || !(value & WS_CLIPSIBLINGS)) return NULL;
+    XShapeCombineMask(d, (Window)window, ShapeInput, 0, 0, None, ShapeSet);
+    if ((Window)window == overSiblings) overSiblings = 0;
+    XSync(d, False);
     return NULL;
 }
 

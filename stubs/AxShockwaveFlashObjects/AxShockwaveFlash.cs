@@ -1,6 +1,7 @@
 // Stand-in for the Flash Player ActiveX control's Windows Forms wrapper (AxShockwaveFlashObjects),
 // which no registry serves: a plain control that shows the name of the movie it was given and
-// lets that movie raise FSCommand, as the generated wrapper raises it. No Flash is played.
+// lets that movie raise FSCommand, as the generated wrapper raises it. No Flash is played: a movie here
+// is a text file naming the FSCommand that a click on it sends, if any.
 using System;
 using System.Drawing;
 using System.IO;
@@ -32,6 +33,11 @@ namespace AxShockwaveFlashObjects {
         // What the loaded movie does when its ActionScript calls fscommand(command, args).
         public void RaiseFSCommand(string command, string args) {
             if (FSCommand != null) FSCommand(this, new _IShockwaveFlashEvents_FSCommandEvent(command, args));
+        }
+
+        protected override void OnClick(EventArgs e) {
+            string command = Movie != null && File.Exists(Movie) ? File.ReadAllText(Movie).Trim() : "";
+            if (command != "") RaiseFSCommand(command, "");
         }
 
         protected override void OnPaint(PaintEventArgs e) {

@@ -13,16 +13,16 @@ using Xunit.Abstractions;
 using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
-[assembly: TestCaseOrderer("FreewayUltra.Tests.QuitLast", "FreewayUltra.Tests")]
+[assembly: TestCollectionOrderer("FreewayUltra.Tests.QuitLast", "FreewayUltra.Tests")]
 
 namespace FreewayUltra.Tests {
     [CollectionDefinition("Program")]
     public class ProgramCollection : ICollectionFixture<ProgramFixture> { }
 
-    // Quitting ends the program that every test runs in: that test comes last.
-    public class QuitLast : ITestCaseOrderer {
-        public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> testCases) where T : ITestCase {
-            return testCases.OrderBy(t => t.TestMethod.Method.Name.StartsWith("Quit") ? 1 : 0);
+    // Quitting ends the program that every test runs in: its collection comes last.
+    public class QuitLast : ITestCollectionOrderer {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections) {
+            return collections.OrderBy(c => c.DisplayName.Contains("Quit") ? 1 : 0);
         }
     }
 
@@ -35,7 +35,15 @@ namespace FreewayUltra.Tests {
         public readonly Bitmap StartScreen;
         public readonly string StartMarquee;
 
+        static ProgramFixture started;
+
+        // The one program of this test run, for the quitting test that comes after the others.
+        public static ProgramFixture Started {
+            get { return started ?? new ProgramFixture(); }
+        }
+
         public ProgramFixture() {
+            started = this;
             string build = Path.GetDirectoryName(typeof(frmSkin).Assembly.Location);
             Folder = Path.Combine(Path.GetTempPath(), "freeway-" + Guid.NewGuid().ToString("N"));
             Music = Path.Combine(Folder, "Media", "Music");
@@ -153,8 +161,7 @@ namespace FreewayUltra.Tests {
             throw new ArgumentException("no label " + label);
         }
 
-        public void Dispose() {
-            try { frmSkin.forms[0].BeginInvoke((Action)Application.ExitThread); } catch { }
-        }
+        // The program ends with the test run, or by the quitting test.
+        public void Dispose() { }
     }
 }

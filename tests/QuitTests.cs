@@ -14,7 +14,7 @@ namespace FreewayUltra.Tests {
             this.program = program;
         }
 
-        void Answer(string command, string answer) {
+        internal static void Answer(ProgramFixture program, string command, string answer) {
             program.Click(frmSkin.forms[0], command);
             frmSkin question = program.Open("yesorno");
             program.Click(question, answer);
@@ -33,21 +33,26 @@ namespace FreewayUltra.Tests {
             string path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
             try {
-                Answer("hibernate", "no");
-                Answer("hibernate", "yes");
+                Answer(program, "hibernate", "no");
+                Answer(program, "hibernate", "yes");
                 ProgramFixture.WaitFor(() => File.Exists(log));
-                Answer("restart", "yes");
+                Answer(program, "restart", "yes");
                 ProgramFixture.WaitFor(() => File.ReadAllLines(log).Length == 2);
             } finally {
                 Environment.SetEnvironmentVariable("PATH", path);
             }
             Assert.Equal(new[] { "rundll32 powrprof.dll,SetSuspendState", "shutdown -r -t 1" }, File.ReadAllLines(log));
         }
+    }
+
+    [Collection("Quit")]
+    public class QuitLastTests {
+        readonly ProgramFixture program = ProgramFixture.Started;
 
         [Fact]
         public void QuitSavesTheCurrentPlaylistAndQuitsMplayer() {
             frmSkin.SongInfo[] playlist = program.Form("curpls").menu.MenuList.Cast<frmSkin.SongInfo>().ToArray();
-            Answer("quit", "yes");
+            QuitTests.Answer(program, "quit", "yes");
             Assert.EndsWith("quit\n", program.MplayerLog());
             Assert.Equal(string.Concat(playlist.Select(s => s.Index + "\n")), File.ReadAllText(Path.Combine(program.Folder, "resume.fpl")));
         }

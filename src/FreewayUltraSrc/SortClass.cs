@@ -24,7 +24,7 @@ namespace FreewayUltra {
                     break;
                 case LIBST_ALBUM: val1 = first.Album; val2 = second.Album;
                     break;
-                case 6: val1 = first.Rating; val2 = second.Rating;
+                case 6: val1 = first.Plays.ToString().PadLeft(5, '0'); val2 = second.Plays.ToString().PadLeft(5, '0');
                     break;
                 case 7: val1 = first.Time; val2 = second.Time;
                     break;

@@ -2725,7 +2725,7 @@ namespace FreewayUltra
 				for (int j = 0; j < array3.Length; j++)
 				{
 					FileInfo fileInfo = array3[j];
-					string[] array4 = new string[5];
+					string[] array4 = CreateArray("", "", "", "", "");
 					frmSkin.PrintLabel("label", "progress", "Scanning " + ++num + " of " + num2 + " songs ...");
 					bool flag2 = false;
 					foreach (SongInfo allSong in Library.AllSongs)

@@ -2932,6 +2932,7 @@ namespace FreewayUltra
 					Library.AllSongs.Add(songInfo);
 				}
 			}
+			xmlTextReader.Close();
 		}
 
 		public static ObjectInfo GetButtonByAction(ArrayList skinInfo, string action)

@@ -3073,15 +3073,15 @@ namespace FreewayUltra
 					{
 						continue;
 					}
-					if (array5[j].Substring(1).ToLower() == "nam")
+					if (array5[j].Substring(2).ToLower() == "nam")
 					{
 						array2[0] = array5[j + 3];
 					}
-					else if (array5[j].Substring(1).ToLower() == "alb")
+					else if (array5[j].Substring(2).ToLower() == "alb")
 					{
 						array2[2] = array5[j + 3];
 					}
-					if (array5[j].Substring(1).ToLower() == "art")
+					if (array5[j].Substring(2).ToLower() == "art")
 					{
 						array2[1] = array5[j + 3];
 					}

@@ -3107,7 +3107,65 @@ namespace FreewayUltra
 
 		public static string[] ReadWMATag(string filePath)
 		{
-			return new string[5];
+			string[] array = filePath.Split(CreateArray(Path.DirectorySeparatorChar.ToString()), StringSplitOptions.None);
+			string[] array2 = CreateArray(array[array.GetUpperBound(0)], "Unknown Artist", "", "", "");
+			try
+			{
+				FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+				byte[] array3 = new byte[30];
+				fileStream.Read(array3, 0, 30);
+				if (BitConverter.ToString(array3, 0, 16) != "30-26-B2-75-8E-66-CF-11-A6-D9-00-AA-00-62-CE-6C")
+				{
+					fileStream.Close();
+					return array2;
+				}
+				int num = BitConverter.ToInt32(array3, 24);
+				array3 = new byte[BitConverter.ToInt32(array3, 16)];
+				fileStream.Seek(0L, SeekOrigin.Begin);
+				fileStream.Read(array3, 0, array3.Length);
+				fileStream.Close();
+				char[] array4 = Encoding.GetEncoding("iso-8859-1").GetChars(array3);
+				int num2 = 30;
+				for (int i = 0; i < num; i++)
+				{
+					string text = BitConverter.ToString(array3, num2, 16);
+					int num3 = num2 + 24;
+					if (text == "33-26-B2-75-8E-66-CF-11-A6-D9-00-AA-00-62-CE-6C")
+					{
+						int num4 = BitConverter.ToUInt16(array3, num3);
+						int num5 = BitConverter.ToUInt16(array3, num3 + 2);
+						array2[0] = JoinCharArray(array4, num3 + 10, num3 + 9 + num4).TrimEnd('\0');
+						array2[1] = JoinCharArray(array4, num3 + 10 + num4, num3 + 9 + num4 + num5).TrimEnd('\0');
+					}
+					else if (text == "40-A4-D0-D2-07-E3-D2-11-97-F0-00-A0-C9-5E-A8-50")
+					{
+						int num6 = BitConverter.ToUInt16(array3, num3);
+						num3 += 2;
+						for (int j = 0; j < num6; j++)
+						{
+							int num7 = BitConverter.ToUInt16(array3, num3);
+							string text2 = JoinCharArray(array4, num3 + 2, num3 + 1 + num7).TrimEnd('\0');
+							num3 += 2 + num7;
+							int num8 = BitConverter.ToUInt16(array3, num3 + 2);
+							if (text2 == "WM/AlbumTitle")
+							{
+								array2[2] = JoinCharArray(array4, num3 + 4, num3 + 3 + num8).TrimEnd('\0');
+							}
+							else if (text2 == "WM/Year")
+							{
+								array2[4] = JoinCharArray(array4, num3 + 4, num3 + 3 + num8).TrimEnd('\0');
+							}
+							num3 += 4 + num8;
+						}
+					}
+					num2 += (int)BitConverter.ToInt64(array3, num2 + 16);
+				}
+				array2[3] = "0";
+			}
+			catch
+			{
+			}
+			return array2;
 		}
 
 		public static string[] ReadOggTag(string filePath)

@@ -26,6 +26,7 @@ namespace FreewayUltra {
             picMarquee.Top = frmSkin.ScaleY(label.Top);
             picMarquee.Width = frmSkin.ScaleX(label.Width);
             picMarquee.Height = frmSkin.ScaleY(label.Height);
+            picMarquee.MouseDown += new MouseEventHandler(picMarquee_MouseDown);
         }
 
         private void tmrMarquee_Tick(object sender, EventArgs e) {

@@ -157,7 +157,7 @@ namespace FreewayUltra {
                 int cp = frmSkin.FindForm("curpls");
                 if(frmSkin.shuffled) frmSkin.forms[0].ClickButton("shuffle");
                 if (libFunction == LIBFN_NORMAL) {
-                    if (frmSkin.GetButtonByAction(owner.skinInfo, "playqueue").buttonDown) {
+                    if (frmSkin.GetButtonByAction(frmSkin.forms[0].skinInfo, "playqueue").buttonDown) {
                         frmSkin.forms[cp].menu.MenuList.Add(menu.menuItem);
                         frmSkin.forms[cp].menu.DisplayMenu(0);
                     }

@@ -905,7 +905,7 @@ namespace FreewayUltra
 			{
 				int num6 = FindForm("library");
 				forms[num6].Show();
-				library.owner = this;
+				library.owner = forms[num6];
 				library.libFunction = 0;
 			}
 			else if (command[0] == "play")

@@ -721,13 +721,14 @@ namespace FreewayUltra
 				library.libState = 3;
 				string accessText = "{ALBUM}";
 				library.queryFields[2] = curArtist;
+				library.queryFields[3] = "";
 				forms[index].PrintLabel("label", "title", "Albums by " + curArtist);
 				num = 3;
 				if (forms[index].picBox[forms[index].findPic("albumart")].ImageLocation != "skins/" + settings[0] + "/defaultalbumart.jpg")
 				{
 					forms[index].picBox[forms[index].findPic("albumart")].ImageLocation = "skins/" + settings[0] + "/defaultalbumart.jpg";
 				}
-				library.currentQuery = library.QuerySongList(library.currentQuery, library.queryFields);
+				library.currentQuery = library.QuerySongList(Library.AllSongs, library.queryFields);
 				library.currentQuery.Sort(new SortClass(library.libState, true));
 				forms[index].menu.MenuList = (ArrayList)library.currentQuery.Clone();
 				if (num > 0)

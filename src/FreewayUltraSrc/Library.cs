@@ -171,9 +171,10 @@ namespace FreewayUltra {
                     }
                 }
                 else if (libFunction == LIBFN_PLAYLIST) {
-                    owner.menu.MenuList.Add(menu.menuItem);
-                    owner.menu.DisplayMenu(0);
-                    StreamWriter sw = new StreamWriter(owner.fnPlaylist, true);
+                    frmSkin plsedit = frmSkin.forms[frmSkin.FindForm("plsedit")];
+                    plsedit.menu.MenuList.Add(menu.menuItem);
+                    plsedit.menu.DisplayMenu(0);
+                    StreamWriter sw = new StreamWriter(plsedit.fnPlaylist, true);
                     sw.Write(menu.menuItem.Index + "\n");
                     sw.Close();
                 }

@@ -862,7 +862,6 @@ namespace FreewayUltra
 				{
 					int num5 = FindForm("library");
 					forms[num5].Show();
-					library.owner = this;
 					library.libFunction = 1;
 				}
 			}
@@ -906,7 +905,6 @@ namespace FreewayUltra
 			{
 				int num6 = FindForm("library");
 				forms[num6].Show();
-				library.owner = forms[num6];
 				library.libFunction = 0;
 			}
 			else if (command[0] == "play")

@@ -862,6 +862,7 @@ namespace FreewayUltra
 				{
 					int num5 = FindForm("library");
 					forms[num5].Show();
+					forms[num5].BringToFront();
 					library.libFunction = 1;
 				}
 			}
@@ -905,6 +906,7 @@ namespace FreewayUltra
 			{
 				int num6 = FindForm("library");
 				forms[num6].Show();
+				forms[num6].BringToFront();
 				library.libFunction = 0;
 			}
 			else if (command[0] == "play")
@@ -2975,6 +2977,7 @@ namespace FreewayUltra
 				forms[i].Show();
 				topWindow = i;
 				forms[i].Activate();
+				forms[i].BringToFront();
 				if (formName == "gps")
 				{
 					win32.ShowWindow(GPSWindow, 1);

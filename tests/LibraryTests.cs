@@ -42,7 +42,6 @@ namespace FreewayUltra.Tests {
                 Box("udta", Box("meta", new byte[4], Box("ilst", item("\u00a9nam", title), item("\u00a9ART", artist), item("\u00a9alb", album))))));
         }
 
-        // An ASF header with its (Extended) Content Description.
         protected static byte[] Wma(string title, string author, string album, string year) {
             Func<string, string, byte[]> d = (n, v) => Cat(Le(U(n).Length, 2), U(n), Le(0, 2), Le(U(v).Length, 2), U(v));
             return Asf("75B22630-668E-11CF-A6D9-00AA0062CE6C", Le(2, 4), new byte[2],
@@ -85,8 +84,8 @@ namespace FreewayUltra.Tests {
 
         protected void Choose(frmSkin form, Func<Song, bool> match) {
             int i = form.menu.MenuList.Cast<Song>().ToList().FindIndex(s => match(s));
-            Assert.True(i > -1, "not listed");
-            program.Run(() => form.menu.DisplayMenu(i - i % 6));
+            Assert.NotEqual(-1, i);
+            if (form.menu.menuStart != i - i % 6) program.Run(() => form.menu.DisplayMenu(i - i % 6));
             program.Click(form, "menu" + (i % 6 + 1));
         }
 
@@ -127,6 +126,7 @@ namespace FreewayUltra.Tests {
             Assert.Equal(mainTitle, Pixels(main));
 
             Choose(lib, s => s.Artist == artist);
+            Assert.True(program.Printed(lib, "title"));
             string[] albums = { "(All Songs by " + artist + ")", "Pale", "Quiet" };
             Assert.Equal(albums, Listed(lib, s => s.Album));
             Choose(lib, s => s.Album == "Pale");

@@ -157,7 +157,7 @@ namespace FreewayUltra {
                 int cp = frmSkin.FindForm("curpls");
                 if(frmSkin.shuffled) frmSkin.forms[0].ClickButton("shuffle");
                 if (libFunction == LIBFN_NORMAL) {
-                    if (frmSkin.GetButtonByAction(owner.skinInfo, "playqueue").buttonDown) {
+                    if (frmSkin.GetButtonByAction(frmSkin.forms[0].skinInfo, "playqueue").buttonDown) {
                         frmSkin.forms[cp].menu.MenuList.Add(menu.menuItem);
                         frmSkin.forms[cp].menu.DisplayMenu(0);
                     }
@@ -171,9 +171,10 @@ namespace FreewayUltra {
                     }
                 }
                 else if (libFunction == LIBFN_PLAYLIST) {
-                    owner.menu.MenuList.Add(menu.menuItem);
-                    owner.menu.DisplayMenu(0);
-                    StreamWriter sw = new StreamWriter(owner.fnPlaylist, true);
+                    frmSkin plsedit = frmSkin.forms[frmSkin.FindForm("plsedit")];
+                    plsedit.menu.MenuList.Add(menu.menuItem);
+                    plsedit.menu.DisplayMenu(0);
+                    StreamWriter sw = new StreamWriter(plsedit.fnPlaylist, true);
                     sw.Write(menu.menuItem.Index + "\n");
                     sw.Close();
                 }

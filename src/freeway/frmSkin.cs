@@ -1205,6 +1205,7 @@ namespace FreewayUltra
 			}
 			else if (formName == "video")
 			{
+				menu = new Menu(this, menuItems);
 				BrowseFiles(settings[3], settings[9]);
 			}
 			else if (formName == "curpls")

@@ -1,8 +1,8 @@
 /* Stand-in for the parts of the Windows API that win32 (src/FreewayUltraSrc/Window.cs) calls, where
  * there is no Windows: gdi32 (device contexts, StretchBlt, regions) on libgdiplus and cairo, user32
  * (window parents, moves, shows, finding and closing windows, window shapes) on X11 window ids, and
- * wininet's InternetGetConnectedState. FreewayUltra.exe.config maps the DLL names to this library;
- * BitBlt stays libgdiplus's own. Only the functions that the program calls are here. */
+ * wininet's InternetGetConnectedState. FreewayUltra.exe.config maps the DLL names to this library.
+ * Only the functions that the program calls are here. */
 #include <stdlib.h>
 #include <stdio.h>
 #include <string.h>
@@ -103,6 +103,14 @@ int StretchBlt(void *hdcDest, int xDest, int yDest, int wDest, int hDest, void *
     cairo_surface_flush(cairo_get_target(cr));
     if (dest->type == GRAPHICS_X11 && dest->display) XFlush(dest->display);
     return 1;
+}
+
+/* libgdiplus's own BitBlt leaves its copy's source on the Graphics' cairo context, where libgdiplus
+ * keeps the last brush set up: the next text drawn there with that brush was painted with the copied
+ * image instead (a label printed twice in a row went blank). StretchBlt restores the context. */
+int BitBlt(void *hdcDest, int xDest, int yDest, int width, int height, void *hdcSrc, int xSrc, int ySrc,
+           unsigned rop) {
+    return StretchBlt(hdcDest, xDest, yDest, width, height, hdcSrc, xSrc, ySrc, width, height, rop);
 }
 
 /* Regions are Xlib regions. */

@@ -2128,7 +2128,7 @@ namespace FreewayUltra
 					arrayList.Add(fileInfo.FullName);
 				}
 			}
-			if (start > arrayList.Count || start < 0)
+			if ((start >= arrayList.Count && start > 0) || start < 0)
 			{
 				return;
 			}

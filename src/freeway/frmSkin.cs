@@ -2150,6 +2150,7 @@ namespace FreewayUltra
 			while (num - start < numPicBoxes)
 			{
 				picBox[num - start].ImageLocation = null;
+				picBox[num - start].Image = null;
 				num++;
 			}
 			menuStart = start;

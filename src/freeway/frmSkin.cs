@@ -1418,7 +1418,7 @@ namespace FreewayUltra
 				songInfo.Title = "[" + directoryInfo2.Name + "]";
 				menu.MenuList.Add(songInfo);
 			}
-			if (bAlbumArt && ((menu.MenuList.Count == 1 && settings[10] == "1") || (menu.MenuList.Count == 0 && settings[10] == "0")))
+			if (bAlbumArt && ((menu.MenuList.Count == 1 && (!(settings[10] == "0") || !(directoryInfo.FullName.ToLower() == text.ToLower()))) || (menu.MenuList.Count == 0 && settings[10] == "0")))
 			{
 				ShowAlbum();
 				BrowseFiles(directoryInfo.Parent.FullName, '\0' + "pictures");
@@ -1442,7 +1442,7 @@ namespace FreewayUltra
 						menu.MenuList.Add(songInfo);
 					}
 				}
-				if (directoryInfo.FullName.Length > 3 && menu.MenuList.Count > 0)
+				if (directoryInfo.FullName.Length > 3 && (!(settings[10] == "0") || !(directoryInfo.FullName.ToLower() == text.ToLower())))
 				{
 					menu.MenuList.Sort(1, menu.MenuList.Count - 1, new SortClass(1, true));
 				}

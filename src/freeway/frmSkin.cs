@@ -540,7 +540,7 @@ namespace FreewayUltra
 				{
 					Hide();
 					owner.menu.DisplayMenu(menu.menuItem.Index);
-					owner.ParseClick(CreateArray("menu1"), 0);
+					owner.ParseClick(CreateArray("menu" + (menu.menuItem.Index - owner.menu.menuStart + 1)), 0);
 				}
 				else if (formName == "video")
 				{

@@ -540,7 +540,7 @@ namespace FreewayUltra
 				{
 					Hide();
 					owner.menu.DisplayMenu(menu.menuItem.Index);
-					owner.ParseClick(CreateArray("menu1"), 0);
+					owner.ParseClick(CreateArray("menu" + (menu.menuItem.Index - owner.menu.menuStart + 1)), 0);
 				}
 				else if (formName == "video")
 				{
@@ -1206,6 +1206,7 @@ namespace FreewayUltra
 			}
 			else if (formName == "video")
 			{
+				menu = new Menu(this, menuItems);
 				BrowseFiles(settings[3], settings[9]);
 			}
 			else if (formName == "curpls")
@@ -1418,7 +1419,7 @@ namespace FreewayUltra
 				songInfo.Title = "[" + directoryInfo2.Name + "]";
 				menu.MenuList.Add(songInfo);
 			}
-			if (bAlbumArt && ((menu.MenuList.Count == 1 && settings[10] == "1") || (menu.MenuList.Count == 0 && settings[10] == "0")))
+			if (bAlbumArt && ((menu.MenuList.Count == 1 && (!(settings[10] == "0") || !(directoryInfo.FullName.ToLower() == text.ToLower()))) || (menu.MenuList.Count == 0 && settings[10] == "0")))
 			{
 				ShowAlbum();
 				BrowseFiles(directoryInfo.Parent.FullName, '\0' + "pictures");
@@ -1442,7 +1443,7 @@ namespace FreewayUltra
 						menu.MenuList.Add(songInfo);
 					}
 				}
-				if (directoryInfo.FullName.Length > 3 && menu.MenuList.Count > 0)
+				if (directoryInfo.FullName.Length > 3 && (!(settings[10] == "0") || !(directoryInfo.FullName.ToLower() == text.ToLower())))
 				{
 					menu.MenuList.Sort(1, menu.MenuList.Count - 1, new SortClass(1, true));
 				}
@@ -2128,7 +2129,7 @@ namespace FreewayUltra
 					arrayList.Add(fileInfo.FullName);
 				}
 			}
-			if (start > arrayList.Count || start < 0)
+			if ((start >= arrayList.Count && start > 0) || start < 0)
 			{
 				return;
 			}
@@ -2150,6 +2151,7 @@ namespace FreewayUltra
 			while (num - start < numPicBoxes)
 			{
 				picBox[num - start].ImageLocation = null;
+				picBox[num - start].Image = null;
 				num++;
 			}
 			menuStart = start;

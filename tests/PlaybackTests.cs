@@ -33,9 +33,6 @@ namespace FreewayUltra.Tests {
             return xml.SelectSingleNode("//s[@f='" + In(folder)[song].Filename + "']").Attributes[attribute].Value;
         }
 
-        string Marquee() =>
-            ((frmSkin.ObjectInfo)ProgramFixture.Field(ProgramFixture.Field(main, "marquee"), "label")).Caption;
-
         void Rate(int percent) {
             var r = frmSkin.GetButtonByAction(main.skinInfo, "rating");
             program.Run(() => main.frmSkin_MouseDown(main, new MouseEventArgs(MouseButtons.Left, 1, r.Left + r.Width * percent / 100, r.Top + 1, 0)));
@@ -50,15 +47,15 @@ namespace FreewayUltra.Tests {
             Assert.Equal("00001", Stored(0, "p"));
             program.Mplayer("Starting playback...");
             program.Mplayer("ANS_LENGTH=100.00");
-            Assert.Equal(artist + " - First", Marquee());
+            Assert.Equal(artist + " - First", ProgramFixture.Marquee());
             Assert.Equal(Path.Combine(folder, "cover.jpg"), main.picBox[main.findPic("albumart")].ImageLocation);
 
             foreach (string action in new[] { "play", "play", "fwd", "rew", "mute", "progressbar" }) program.Click(main, action);
             Assert.EndsWith("pause\npause\nseek +10 0\nseek -10 0\nmute\nseek 0 2\n", program.MplayerLog());
             program.Click(main, "volup");
-            ProgramFixture.WaitFor(() => Marquee().StartsWith("Volume: "));
+            ProgramFixture.WaitFor(() => ProgramFixture.Marquee().StartsWith("Volume: "));
             Up(main);
-            Assert.Equal(artist + " - First", Marquee());
+            Assert.Equal(artist + " - First", ProgramFixture.Marquee());
             Rate(50);
             Assert.Equal("050", Stored(0, "r"));
 

@@ -65,7 +65,7 @@ namespace FreewayUltra.Tests {
             WaitFor(() => frmSkin.forms[0] != null && frmSkin.forms[0].IsHandleCreated && Open("yesorno") != null);
             StartQuestion = Open("yesorno");
             StartScreen = Screen(frmSkin.forms[0]);
-            StartMarquee = ((frmSkin.ObjectInfo)Field(Field(frmSkin.forms[0], "marquee"), "label")).Caption;
+            StartMarquee = Marquee();
             frmSkin.settings[2] = Music;
             frmSkin.settings[3] = Videos;
             frmSkin.settings[13] = Pictures;
@@ -126,6 +126,11 @@ namespace FreewayUltra.Tests {
             Thread.Sleep(200);
             using (var stream = new FileStream(Path.Combine(Folder, "mplayer.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 return new StreamReader(stream).ReadToEnd();
+        }
+
+        // What the main screen's marquee says.
+        public static string Marquee() {
+            return ((frmSkin.ObjectInfo)Field(Field(frmSkin.forms[0], "marquee"), "label")).Caption;
         }
 
         public static object Field(object owner, string name) {

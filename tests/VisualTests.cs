@@ -16,20 +16,6 @@ namespace FreewayUltra.Tests {
             this.program = program;
         }
 
-        string Marquee() {
-            return ((frmSkin.ObjectInfo)ProgramFixture.Field(ProgramFixture.Field(frmSkin.forms[0], "marquee"), "label")).Caption;
-        }
-
-        // Loading a DVD clears the main screen's song labels and marquee: put back as the start left them,
-        // which StartTests checks whenever it runs.
-        void RestoreMainScreen(frmSkin main) {
-            main.PrintLabel("label", "artist", "Freeway Ultra");
-            main.PrintLabel("label", "album", frmSkin.versionString + " Release");
-            main.PrintLabel("label", "totalplays", "Version " + frmSkin.major + "." + frmSkin.minor + "." + frmSkin.build);
-            object marquee = ProgramFixture.Field(main, "marquee");
-            marquee.GetType().GetMethod("ChangeMarquee").Invoke(marquee, new object[] { "Welcome to Freeway", false });
-        }
-
         // mplayer's video window is a window titled "MPlayer": the test opens one in its place.
         [Fact]
         public void VideoPlaysInsideTheVisualScreenAndDvdLoads() {
@@ -45,7 +31,7 @@ namespace FreewayUltra.Tests {
                 Assert.True(program.Run(() => visual.Visible));
                 Assert.NotEqual(0, frmSkin.videoWindow);
                 Assert.Equal(frmSkin.videoWindow, win32.FindWindowEx((int)visual.Handle, 0, null, "MPlayer"));
-                Assert.Equal("road.trip", Marquee());
+                Assert.Equal("road.trip", ProgramFixture.Marquee());
                 Assert.EndsWith("/videoart.jpg", main.picBox[main.findPic("albumart")].ImageLocation);
                 Size size = program.Run(() => visual.Size);
                 program.Click(main, "visual");
@@ -54,10 +40,10 @@ namespace FreewayUltra.Tests {
                 Assert.Equal(size, program.Run(() => visual.Size));
                 program.Click(main, "dvdload");
                 Assert.Contains("loadfile \"dvd://\"", program.MplayerLog());
-                Assert.Equal("DVD Playback", Marquee());
+                Assert.Equal("DVD Playback", ProgramFixture.Marquee());
                 Assert.False(program.Run(() => visual.Visible));
             } finally {
-                program.Run(() => { video.Dispose(); RestoreMainScreen(main); });
+                program.Run(() => video.Dispose());
                 frmSkin.readyToPlay = true;
             }
         }

@@ -118,19 +118,15 @@ namespace FreewayUltra.Tests {
             program.Click(box, "dispose");
         }
 
-        // A song from a folder with no picture, as mplayer announces it: the album art it gets. The marquee
-        // is put back for the start test, which looks at the start screen whenever it runs.
+        // A song from a folder with no picture, as mplayer announces it: the album art it gets.
         string Play(string artist, string album) {
             frmSkin main = frmSkin.forms[0];
             PictureBox art = main.picBox[main.findPic("albumart")];
-            object marquee = ProgramFixture.Field(main, "marquee");
-            string caption = ((frmSkin.ObjectInfo)ProgramFixture.Field(marquee, "label")).Caption;
             frmSkin.curFile = Path.Combine(Directory.CreateDirectory(Path.Combine(program.Folder, "web-" + Guid.NewGuid().ToString("N"))).FullName, "song.mp3");
             program.Run(() => {
                 art.ImageLocation = null;
                 foreach (string line in new[] { " Artist: " + artist, " Album: " + album, "Starting playback..." })
                     program.Mplayer(line);
-                marquee.GetType().GetMethod("ChangeMarquee").Invoke(marquee, new object[] { caption, false });
             });
             return program.Run(() => art.ImageLocation);
         }

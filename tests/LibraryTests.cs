@@ -101,13 +101,13 @@ namespace FreewayUltra.Tests {
         [Fact]
         public void RefreshLibraryReadsEachKindOfTag() {
             string folder = Folder("a.mp3", Id3("T1", "A1", "L1", "2001"), "b.ogg", Ogg("TITLE=T2", "ARTIST=A2", "ALBUM=L2", "DATE=2005"),
-                "c.m4a", M4a("T3", "A3", "L3"), "d.wma", Wma("T4", "A4", "L4", "2012"), "e.wav", new byte[44], "f.mp3", new byte[300]);
+                "c.m4a", M4a("T3", "A3", "L3"), "d.wma", Wma("T4", "A4", "L4", "2012"), "e.wav", new byte[44], "f.mp3", new byte[300], "g.ogg", Ogg("title=T5", "Artist=A5", "album=L5", "date=2006"));
             Refresh(folder);
-            Assert.Equal(new[] { "T1 A1 L1 2001", "T2 A2 L2 2005", "T3 A3 L3 *", "T4 A4 L4 2012", "e.wav Unknown Artist Orphaned *", "f.mp3 Unknown Artist Orphaned *" },
+            Assert.Equal(new[] { "T1 A1 L1 2001", "T2 A2 L2 2005", "T3 A3 L3 *", "T4 A4 L4 2012", "e.wav Unknown Artist Orphaned *", "f.mp3 Unknown Artist Orphaned *", "T5 A5 L5 2006" },
                 In(folder).Select(s => string.Join(" ", s.Title, s.Artist, s.Album, s.Year)));
             Assert.Contains("t=\"T4\"", File.ReadAllText(Path.Combine(program.Folder, "library.xml")));
             Refresh(folder);
-            Assert.Equal(6, In(folder).Length);
+            Assert.Equal(7, In(folder).Length);
 
             Refresh(folder + "-missing");
             frmSkin box = program.Open("okbox");

@@ -105,6 +105,10 @@ namespace FreewayUltra.Tests {
             frmSkin lib = AllSongs("P1", "P2"), cur = program.Form("curpls");
             program.Click(main, "spawn playlists");
             frmSkin lists = program.Form("playlists");
+            // Nothing chosen yet: Delete and Edit do nothing.
+            program.Click(lists, "delpls");
+            program.Click(lists, "plsedit");
+            Assert.Null(program.Form("plsedit"));
             program.Click(lists, "newpls");
             var keys = new Random();
             for (int i = 0; i < 8; i++) program.Click(program.Form("osk"), "key " + keys.Next(13, 23));

@@ -49,6 +49,16 @@ namespace FreewayUltra.Tests {
         }
 
         [Fact]
+        public void WeatherForAnUnknownZipCodeShowsTheErrorAndNoScreen() {
+            Forget("weather");
+            frmSkin.settings[1] = "99999";
+            ClosesNewOkBox(() => program.Click(frmSkin.forms[0], "spawn weather"));
+            frmSkin weather = program.Form("weather");
+            ProgramFixture.WaitFor(() => !program.Run(() => weather.Visible));
+            Forget("weather");
+        }
+
+        [Fact]
         public void MoviesShowTheatersMoviesAndShowtimes() {
             program.Click(frmSkin.forms[0], "spawn movies");
             frmSkin movies = program.Form("movies");
@@ -104,6 +114,17 @@ namespace FreewayUltra.Tests {
                     g.CopyFromScreen(box.PointToScreen(new Point(box.Width / 4, box.Height / 4)), Point.Empty, new Size(1, 1));
                 return shot.GetPixel(0, 0).ToArgb();
             }
+        }
+
+        // The screen is made anew at its next opening, as at the program's start.
+        void Forget(string name) {
+            program.Run(() => {
+                int i = frmSkin.FindForm(name);
+                if (i < 0) return;
+                frmSkin.forms[i].Dispose();
+                frmSkin.forms[i] = null;
+                frmSkin.formNames[i] = null;
+            });
         }
 
         static frmSkin.SongInfo[] Items(frmSkin form) {

@@ -13,7 +13,7 @@ namespace FreewayUltra {
         public Timer tmrScroll = new Timer();
         private bool scrollDir;
         private bool skipScroll;
-        public int menuIndex, index;
+        public int menuIndex = -1, index;
 
         public ArrayList MenuList = new ArrayList();
         public frmSkin.SongInfo menuItem = new frmSkin.SongInfo();

@@ -1092,14 +1092,16 @@ namespace FreewayUltra
 				try
 				{
 					xmlTextReader = new XmlTextReader("http://xml.weather.yahoo.com/forecastrss?p=" + settings[1] + "&u=" + ((settings[18] == "standard") ? "f" : "c"));
+					xmlTextReader.WhitespaceHandling = WhitespaceHandling.Significant;
+					xmlTextReader.DtdProcessing = DtdProcessing.Ignore;
+					xmlTextReader.MoveToContent();
 				}
 				catch
 				{
+					spawn = false;
 					frmSkin.OKBox("Error retrieving weather information.");
 					return;
 				}
-				xmlTextReader.WhitespaceHandling = WhitespaceHandling.Significant;
-				xmlTextReader.DtdProcessing = DtdProcessing.Ignore;
 				int num2 = 1;
 				while (xmlTextReader.Read())
 				{
@@ -2323,6 +2325,7 @@ namespace FreewayUltra
 			if (activateAlbum)
 			{
 				forms[FindForm("pictures")].Activate();
+				forms[FindForm("pictures")].BringToFront();
 				activateAlbum = false;
 			}
 			if (!spawn)
@@ -3196,19 +3199,19 @@ namespace FreewayUltra
 						{
 							continue;
 						}
-						if (text2.StartsWith("ALBUM="))
+						if (text2.StartsWith("ALBUM=", StringComparison.OrdinalIgnoreCase))
 						{
 							array2[2] = text2.Substring(6, text2.Length - 7);
 						}
-						else if (text2.StartsWith("ARTIST="))
+						else if (text2.StartsWith("ARTIST=", StringComparison.OrdinalIgnoreCase))
 						{
 							array2[1] = text2.Substring(7, text2.Length - 8);
 						}
-						else if (text2.StartsWith("TITLE="))
+						else if (text2.StartsWith("TITLE=", StringComparison.OrdinalIgnoreCase))
 						{
 							array2[0] = text2.Substring(6, text2.Length - 7);
 						}
-						else if (text2.StartsWith("DATE="))
+						else if (text2.StartsWith("DATE=", StringComparison.OrdinalIgnoreCase))
 						{
 							array2[4] = text2.Substring(5, text2.Length - 6);
 						}

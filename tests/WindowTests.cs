@@ -45,8 +45,8 @@ namespace FreewayUltra.Tests {
             Assert.False(main.Visible);
             Assert.Equal(Screen.PrimaryScreen.Bounds.Width, icon.Left + icon.Width);
 
-            MethodInfo onMouseClick = typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance);
-            program.Run(() => onMouseClick.Invoke(icon, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) }));
+            MethodInfo onMouseDown = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
+            program.Run(() => onMouseDown.Invoke(icon, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) }));
             Assert.True(main.Visible);
             Assert.True(icon.IsDisposed);
         }

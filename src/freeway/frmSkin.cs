@@ -707,9 +707,10 @@ namespace FreewayUltra
 			}
 			else if (command[0] == "desktop")
 			{
+				forms[0].Capture = false;
 				forms[0].Hide();
 				frmSkin frmSkin = new frmSkin("desktopicon");
-				frmSkin.MouseClick += frmSkin.ShowFreeway;
+				frmSkin.MouseDown += frmSkin.ShowFreeway;
 				frmSkin.Show();
 				win32.SetParent((int)frmSkin.Handle, 0);
 				frmSkin.Left = Screen.PrimaryScreen.Bounds.Width - frmSkin.Width;

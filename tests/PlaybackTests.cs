@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
@@ -45,8 +47,18 @@ namespace FreewayUltra.Tests {
             Assert.Contains("loadfile \"" + In(folder)[0].Filename, program.MplayerLog());
             Assert.Equal(new[] { "First", "Second" }, Titles(program.Form("curpls")));
             Assert.Equal("00001", Stored(0, "p"));
-            program.Mplayer("Starting playback...");
-            program.Mplayer("ANS_LENGTH=100.00");
+            // mplayer's lines reach the screens on the program's own thread, and its length is read the same in any culture.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try {
+                program.Mplayer("Starting playback...");
+                program.Mplayer("ANS_LENGTH=100.00");
+            } finally {
+                Control.CheckForIllegalCrossThreadCalls = false;
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(100.0, frmSkin.curLength);
             Assert.Equal(artist + " - First", ProgramFixture.Marquee());
             Assert.Equal(Path.Combine(folder, "cover.jpg"), main.picBox[main.findPic("albumart")].ImageLocation);
 

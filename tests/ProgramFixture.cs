@@ -115,10 +115,11 @@ namespace FreewayUltra.Tests {
             Run(() => form.ClickButton(action));
         }
 
-        // A line that mplayer prints, as frmSkin's OutputDataReceived gets it.
+        // A line that mplayer prints, as frmSkin's OutputDataReceived gets it on another thread; then waits until it is handled.
         public void Mplayer(string line) {
             var args = (DataReceivedEventArgs)typeof(DataReceivedEventArgs).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(string) }, null).Invoke(new object[] { line });
             typeof(frmSkin).GetMethod("OutputDataReceived", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(frmSkin.forms[0], new object[] { null, args });
+            Run(() => { });
         }
 
         public string MplayerLog() {

@@ -70,6 +70,18 @@ namespace FreewayUltra.Tests {
             }
         }
 
+        // MapPoint names no window to wait for: its screen opens all the same.
+        [Fact]
+        public void GpsScreenOpensForMapPoint() {
+            frmSkin.settings[6] = "/bin/true";
+            frmSkin.settings[7] = "mappoint";
+            frmSkin gps = null;
+            frmSkin.forms[0].BeginInvoke(new Action(() => { frmSkin f = new frmSkin("gps"); f.Show(); gps = f; }));
+            ProgramFixture.WaitFor(() => gps != null);
+            Assert.Equal(0, frmSkin.GPSWindow);
+            program.Run(() => gps.Dispose());
+        }
+
         // The screen made as SpawnForm makes it, without keeping it: spawn gps makes it only once.
         [Fact]
         public void GpsScreenSaysWhenTheProgramIsMissing() {

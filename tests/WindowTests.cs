@@ -30,7 +30,7 @@ namespace FreewayUltra.Tests {
             Assert.False(playlists.Visible || program.Form("curpls").Visible);
             Assert.Equal(0, frmSkin.topWindow);
 
-            program.Run(() => main.ParseClick(new[] { "message", "Drive", "safely" }, 0));
+            program.Run(() => main.ParseClick(new[] { "message", "Drive", "safely:", "/home/driver/Media/Music/Unknown-Artist/Unknown-Album" }, 0));
             frmSkin box = program.Open("okbox");
             Assert.True(program.Printed(box, "message"));
             program.Click(box, "dispose");

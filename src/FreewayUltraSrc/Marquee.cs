@@ -72,7 +72,7 @@ namespace FreewayUltra {
                 w = frmSkin.ScaleY(w);
             }
             else {
-                f = new Font(label.Font.FontFamily, (float)(label.Font.Size * frmSkin.yMult), label.Font.Style);
+                f = new Font(label.Font.FontFamily, (float)(label.Font.Size * frmSkin.xMult), label.Font.Style);
                 w = frmSkin.ScaleX(w);
             }
 
@@ -83,6 +83,7 @@ namespace FreewayUltra {
             objBitmap.Dispose();
             g.Dispose();
             mg.Dispose();
+            f.Dispose();
             wait = false;
         }
     }

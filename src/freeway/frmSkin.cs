@@ -206,6 +206,11 @@ namespace FreewayUltra
 
 		private void OutputDataReceived(object o, DataReceivedEventArgs d)
 		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new DataReceivedEventHandler(OutputDataReceived), o, d);
+				return;
+			}
 			string text = d.Data;
 			if (text == null)
 			{
@@ -235,7 +240,7 @@ namespace FreewayUltra
 					{
 						Thread.Sleep(100);
 					}
-					int num = (int)Invoke(new Func<int>(() => SpawnForm("visual", this)));
+					int num = SpawnForm("visual", this);
 					string[] array = curFile.Split(CreateArray(Path.DirectorySeparatorChar.ToString()), StringSplitOptions.None);
 					string[] array2 = array[array.GetUpperBound(0)].Split(CreateArray("."), StringSplitOptions.None);
 					marquee.ChangeMarquee(string.Join(".", array2, 0, array2.GetUpperBound(0)), false);
@@ -244,7 +249,10 @@ namespace FreewayUltra
 					win32.SetParent(videoWindow, hWnd);
 					win32.SetParent((int)forms[num].picBox[0].Handle, hWnd);
 					win32.MoveWindow(videoWindow, 0, 0, forms[num].Width, forms[num].Height, true);
-					picBox[findPic("albumart")].ImageLocation = "skins/" + settings[0] + "/videoart.jpg";
+					if (findPic("albumart") > -1)
+					{
+						picBox[findPic("albumart")].ImageLocation = "skins/" + settings[0] + "/videoart.jpg";
+					}
 				}
 				else
 				{
@@ -306,7 +314,7 @@ namespace FreewayUltra
 				}
 				if (text.Length > 11 && text.StartsWith("ANS_LENGTH="))
 				{
-					curLength = Convert.ToDouble(text.Substring(11));
+					curLength = Convert.ToDouble(text.Substring(11), CultureInfo.InvariantCulture);
 				}
 			}
 		}
@@ -1154,6 +1162,7 @@ namespace FreewayUltra
 						}
 					}
 				}
+				xmlTextReader.Close();
 			}
 			else if (formName == "search")
 			{
@@ -1190,7 +1199,7 @@ namespace FreewayUltra
 				{
 					process.StartInfo.UseShellExecute = false;
 					process.Start();
-					while (win32.FindWindow(text, text2) == 0)
+					while (text2 != "" && win32.FindWindow(text, text2) == 0)
 					{
 						Thread.Sleep(100);
 					}
@@ -1489,6 +1498,10 @@ namespace FreewayUltra
 						{
 							text2 = string.Join(" ", array, 0, num3 + 1);
 						}
+						if (text2 == text)
+						{
+							break;
+						}
 						text = text.Substring(text2.Length + 1);
 						arrayList.Add(text2);
 					}
@@ -1573,12 +1586,18 @@ namespace FreewayUltra
 
 		private int GetStringWidth(string thestring, Font stringFont)
 		{
-			return (int)CreateGraphics().MeasureString(thestring, stringFont).Width;
+			using (Graphics graphics = CreateGraphics())
+			{
+				return (int)graphics.MeasureString(thestring, stringFont).Width;
+			}
 		}
 
 		private int GetStringHeight(string thestring, Font stringFont)
 		{
-			return (int)CreateGraphics().MeasureString(thestring, stringFont).Height;
+			using (Graphics graphics = CreateGraphics())
+			{
+				return (int)graphics.MeasureString(thestring, stringFont).Height;
+			}
 		}
 
 		public void PrintLabel(string lblType, string name, string what)
@@ -1699,6 +1718,7 @@ namespace FreewayUltra
 			win32.StretchBlt(hdc, 0, 0, ScaleX(tWidth), ScaleY(tHeight), hdc2, 0, 0, tWidth, tHeight, win32.TernaryRasterOperations.SRCCOPY);
 			ReleaseHdc(ref picBg, 0);
 			ReleaseHdc(ref gfx, 9);
+			gfx.Dispose();
 		}
 
 		private void timer1_Tick(object sender, EventArgs e)
@@ -1977,7 +1997,10 @@ namespace FreewayUltra
 				HttpWebResponse httpWebResponse = (HttpWebResponse)WebRequest.Create(url).GetResponse();
 				Stream responseStream = httpWebResponse.GetResponseStream();
 				StreamReader streamReader = new StreamReader(responseStream);
-				return streamReader.ReadToEnd();
+				string result = streamReader.ReadToEnd();
+				streamReader.Close();
+				httpWebResponse.Close();
+				return result;
 			}
 			catch
 			{
@@ -2109,6 +2132,10 @@ namespace FreewayUltra
 			{
 				string text = streamReader.ReadLine();
 				int num = text.IndexOf(',');
+				if (num == -1)
+				{
+					continue;
+				}
 				songInfo.Rating = text.Substring(num + 1);
 				songInfo.Artist = text.Substring(0, num);
 				menu.MenuList.Add(songInfo);
@@ -2438,7 +2465,7 @@ namespace FreewayUltra
 			string text2 = "";
 			try
 			{
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(new Uri("http://webservices.amazon.com/onca/xml?Service=AWSECommerceService&ItemPage=1&SearchIndex=Music&SubscriptionId=YOUR_SUBSCRIPTION_ID&Version=2006-11-08&ResponseGroup=Images&Operation=ItemSearch&Artist=" + artist + "&Title=" + album));
+				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(new Uri("http://webservices.amazon.com/onca/xml?Service=AWSECommerceService&ItemPage=1&SearchIndex=Music&SubscriptionId=YOUR_SUBSCRIPTION_ID&Version=2006-11-08&ResponseGroup=Images&Operation=ItemSearch&Artist=" + Uri.EscapeDataString(artist) + "&Title=" + Uri.EscapeDataString(album)));
 				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
 				StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream());
 				text2 = streamReader.ReadToEnd();
@@ -3065,6 +3092,7 @@ namespace FreewayUltra
 				}
 				if (num == -1)
 				{
+					fileStream.Close();
 					return array2;
 				}
 				int offset = (int)array3[num] * 256 + array3[num + 1];
@@ -3251,6 +3279,9 @@ namespace FreewayUltra
 			win32.CombineRegion(intPtr2, intPtr2, hSrcRgn, 3);
 			win32.CombineRegion(intPtr2, intPtr2, hSrcRgn2, 3);
 			win32.SetWindowRgn(hwnd, intPtr2, true);
+			win32.DeleteObject(intPtr);
+			win32.DeleteObject(hSrcRgn);
+			win32.DeleteObject(hSrcRgn2);
 		}
 
 		[STAThread]

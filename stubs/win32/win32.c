@@ -132,6 +132,13 @@ int CombineRgn(void *dest, void *src1, void *src2, int mode) {
     return XEmptyRegion(dest) ? 1 : 3;
 }
 
+/* The program deletes only regions. */
+int DeleteObject(void *object) {
+    if (!object) return 0;
+    XDestroyRegion(object);
+    return 1;
+}
+
 /* user32: a window handle is an X window id. */
 static Display *display;
 static XErrorHandler previousHandler;
@@ -200,9 +207,11 @@ void ShowWindow(int window, int command) {
     XSync(d, False);
 }
 
-/* X has no Win32 window classes: a window is found by its title, and by WM_CLASS where no title is asked. */
+/* X has no Win32 window classes: a window is found by its title, and by WM_CLASS where no title is asked.
+ * No class is named "": such a class name finds no window, as on Windows. */
 static int Matches(Display *d, Window window, const char *className, const char *title) {
     int found = 0;
+    if (className && !*className) return 0;
     if (title) {
         char *name = NULL;
         if (XFetchName(d, window, &name) && name) {

@@ -249,9 +249,10 @@ namespace FreewayUltra
 					win32.SetParent(videoWindow, hWnd);
 					win32.SetParent((int)forms[num].picBox[0].Handle, hWnd);
 					win32.MoveWindow(videoWindow, 0, 0, forms[num].Width, forms[num].Height, true);
-					if (findPic("albumart") > -1)
+					int num5 = findPic("albumart");
+					if (num5 > -1)
 					{
-						picBox[findPic("albumart")].ImageLocation = "skins/" + settings[0] + "/videoart.jpg";
+						picBox[num5].ImageLocation = "skins/" + settings[0] + "/videoart.jpg";
 					}
 				}
 				else

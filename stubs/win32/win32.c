@@ -1,4 +1,4 @@
-/* Stand-in for the parts of the Windows API that win32 (src/FreewayUltraSrc/Window.cs) calls, where
+/* Stand-in for the parts of the Windows API that win32 (src/Window.cs) calls, where
  * there is no Windows: gdi32 (device contexts, StretchBlt, regions) on libgdiplus and cairo, user32
  * (window parents, moves, shows, finding and closing windows, window shapes) on X11 window ids, and
  * wininet's InternetGetConnectedState. FreewayUltra.exe.config maps the DLL names to this library.

@@ -728,12 +728,10 @@ namespace FreewayUltra
 			else if (command[0] == "queryartist" && curArtist != "")
 			{
 				index = SpawnForm("library", this);
-				library.libState = 3;
-				string accessText = "{ALBUM}";
-				library.queryFields[2] = curArtist;
-				library.queryFields[3] = "";
+				library.libState = LIBST_ALBUM;
+				library.queryFields[LIBST_ARTIST] = curArtist;
+				library.queryFields[LIBST_ALBUM] = "";
 				forms[index].PrintLabel("label", "title", "Albums by " + curArtist);
-				num = 3;
 				if (forms[index].picBox[forms[index].findPic("albumart")].ImageLocation != "skins/" + settings[0] + "/defaultalbumart.jpg")
 				{
 					forms[index].picBox[forms[index].findPic("albumart")].ImageLocation = "skins/" + settings[0] + "/defaultalbumart.jpg";
@@ -741,17 +739,14 @@ namespace FreewayUltra
 				library.currentQuery = library.QuerySongList(Library.AllSongs, library.queryFields);
 				library.currentQuery.Sort(new SortClass(library.libState, true));
 				forms[index].menu.MenuList = (ArrayList)library.currentQuery.Clone();
-				if (num > 0)
-				{
-					forms[index].menu.MenuList = Library.KillDupes(forms[index].menu.MenuList, num);
-				}
+				forms[index].menu.MenuList = Library.KillDupes(forms[index].menu.MenuList, LIBST_ALBUM);
 				SongInfo songInfo = default(SongInfo);
 				songInfo.Filename = "bbs";
 				songInfo.Index = -2;
 				songInfo.Artist = curArtist;
 				songInfo.Album = "(All Songs by " + curArtist + ")";
 				forms[index].menu.MenuList.Insert(0, songInfo);
-				forms[index].menu.DisplayMenu(0, accessText);
+				forms[index].menu.DisplayMenu(0, "{ALBUM}");
 				forms[index].menu.menuStart = 0;
 			}
 			else if (command[0] == "hibernate")
@@ -873,7 +868,7 @@ namespace FreewayUltra
 					int num5 = FindForm("library");
 					forms[num5].Show();
 					forms[num5].BringToFront();
-					library.libFunction = 1;
+					library.libFunction = LIBFN_PLAYLIST;
 				}
 			}
 			else if (command[0] == "delentry" && menu.menuIndex > -1)
@@ -917,7 +912,7 @@ namespace FreewayUltra
 				int num6 = FindForm("library");
 				forms[num6].Show();
 				forms[num6].BringToFront();
-				library.libFunction = 0;
+				library.libFunction = LIBFN_NORMAL;
 			}
 			else if (command[0] == "play")
 			{
@@ -1458,11 +1453,11 @@ namespace FreewayUltra
 				}
 				if (directoryInfo.FullName.Length > 3 && (!(settings[10] == "0") || !(directoryInfo.FullName.ToLower() == text.ToLower())))
 				{
-					menu.MenuList.Sort(1, menu.MenuList.Count - 1, new SortClass(1, true));
+					menu.MenuList.Sort(1, menu.MenuList.Count - 1, new SortClass(LIBST_SONG, true));
 				}
 				else
 				{
-					menu.MenuList.Sort(new SortClass(1, true));
+					menu.MenuList.Sort(new SortClass(LIBST_SONG, true));
 				}
 				menu.DisplayMenu(0, "{TITLE}");
 			}
@@ -2904,7 +2899,7 @@ namespace FreewayUltra
 			if (handlerArgs[0] == "yes")
 			{
 				GenerateLibrary();
-				library.libFunction = 0;
+				library.libFunction = LIBFN_NORMAL;
 			}
 		}
 

@@ -607,8 +607,7 @@ namespace FreewayUltra
 						else
 						{
 							string[] array2 = new string[0];
-							string[] array3 = array;
-							foreach (string text2 in array3)
+							foreach (string text2 in array)
 							{
 								if (text2.Contains("</p><p>Rated "))
 								{
@@ -648,19 +647,15 @@ namespace FreewayUltra
 							forms[0].ClickButton("shuffle");
 						}
 						forms[num3].menu.MenuList.Clear();
-						IEnumerator enumerator = menu.MenuList.GetEnumerator();
+						foreach (SongInfo song in menu.MenuList)
 						{
-							while (enumerator.MoveNext())
+							if (index++ == menu.menuStart + menu.index)
 							{
-								SongInfo current = (SongInfo)enumerator.Current;
-								if (index++ == menu.menuStart + menu.index)
-								{
-									Play(current, forms[num3].menu.MenuList.Count);
-								}
-								if (current.Type == 1)
-								{
-									forms[num3].menu.MenuList.Add(current);
-								}
+								Play(song, forms[num3].menu.MenuList.Count);
+							}
+							if (song.Type == 1)
+							{
+								forms[num3].menu.MenuList.Add(song);
 							}
 						}
 						forms[num3].menu.DisplayMenu(0, "{TITLE}");
@@ -884,13 +879,9 @@ namespace FreewayUltra
 				else
 				{
 					StreamWriter streamWriter = new StreamWriter(fnPlaylist);
-					IEnumerator enumerator2 = menu.MenuList.GetEnumerator();
+					foreach (SongInfo song in menu.MenuList)
 					{
-						while (enumerator2.MoveNext())
-						{
-							SongInfo current2 = (SongInfo)enumerator2.Current;
-							streamWriter.Write(current2.Index + "\n");
-						}
+						streamWriter.Write(song.Index + "\n");
 					}
 					streamWriter.Close();
 				}
@@ -1435,9 +1426,7 @@ namespace FreewayUltra
 			}
 			else
 			{
-				string[] array = patterns.Split(CreateArray(";"), StringSplitOptions.RemoveEmptyEntries);
-				string[] array2 = array;
-				foreach (string searchPattern in array2)
+				foreach (string searchPattern in patterns.Split(CreateArray(";"), StringSplitOptions.RemoveEmptyEntries))
 				{
 					FileInfo[] files = directoryInfo.GetFiles(searchPattern, SearchOption.TopDirectoryOnly);
 					foreach (FileInfo fileInfo in files)
@@ -2077,15 +2066,13 @@ namespace FreewayUltra
 				forms[num].PrintLabel("label", "title", "Matches for \"" + oskEntry + "\"");
 				forms[num].menu.MenuList.Clear();
 				oskEntry = oskEntry.ToLower();
-				object[] array = menu.MenuList.ToArray();
-				for (int i = 0; i < array.Length; i++)
+				foreach (SongInfo songInfo in menu.MenuList)
 				{
-					SongInfo songInfo = (SongInfo)array[i];
 					if (FormatItem(songInfo, menu.lastFormat).ToLower().Contains(oskEntry))
 					{
-						SongInfo value = songInfo;
-						value.Index = index;
-						forms[num].menu.MenuList.Add(value);
+						SongInfo match = songInfo;
+						match.Index = index;
+						forms[num].menu.MenuList.Add(match);
 					}
 					index++;
 				}
@@ -2100,13 +2087,9 @@ namespace FreewayUltra
 			{
 				SWMplayer.Write("quit\n");
 				StreamWriter streamWriter = new StreamWriter("resume.fpl");
-				IEnumerator enumerator = forms[FindForm("curpls")].menu.MenuList.GetEnumerator();
+				foreach (SongInfo song in forms[FindForm("curpls")].menu.MenuList)
 				{
-					while (enumerator.MoveNext())
-					{
-						SongInfo current = (SongInfo)enumerator.Current;
-						streamWriter.Write(current.Index + "\n");
-					}
+					streamWriter.Write(song.Index + "\n");
 				}
 				streamWriter.Close();
 				Application.ExitThread();
@@ -2142,12 +2125,9 @@ namespace FreewayUltra
 
 		private void ScrollPictures(int start)
 		{
-			string text = picturePath;
-			DirectoryInfo directoryInfo = new DirectoryInfo(text);
+			DirectoryInfo directoryInfo = new DirectoryInfo(picturePath);
 			ArrayList arrayList = new ArrayList();
-			string[] array = settings[14].Split(CreateArray(";"), StringSplitOptions.RemoveEmptyEntries);
-			string[] array2 = array;
-			foreach (string searchPattern in array2)
+			foreach (string searchPattern in settings[14].Split(CreateArray(";"), StringSplitOptions.RemoveEmptyEntries))
 			{
 				FileInfo[] files = directoryInfo.GetFiles(searchPattern, SearchOption.TopDirectoryOnly);
 				foreach (FileInfo fileInfo in files)
@@ -2425,8 +2405,7 @@ namespace FreewayUltra
 			artist = artist.ToUpper();
 			album = album.ToUpper();
 			string text = "";
-			char[] array = artist.ToCharArray();
-			foreach (char c in array)
+			foreach (char c in artist.ToCharArray())
 			{
 				if ((c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9'))
 				{
@@ -2438,12 +2417,11 @@ namespace FreewayUltra
 				}
 			}
 			text = string.Concat(text, "_-_");
-			array = album.ToCharArray();
-			foreach (char c2 in array)
+			foreach (char c in album.ToCharArray())
 			{
-				if (c2 >= 'A' && c2 <= 'Z')
+				if (c >= 'A' && c <= 'Z')
 				{
-					text = string.Concat(text, c2);
+					text = string.Concat(text, c);
 				}
 				else
 				{
@@ -2745,16 +2723,12 @@ namespace FreewayUltra
 			}
 			StreamReader streamReader = new StreamReader("library.xml");
 			xd.Load(streamReader);
-			string[] array = settings[8].Split(CreateArray(";"), StringSplitOptions.RemoveEmptyEntries);
-			string[] array2 = array;
-			foreach (string searchPattern in array2)
+			foreach (string searchPattern in settings[8].Split(CreateArray(";"), StringSplitOptions.RemoveEmptyEntries))
 			{
 				FileInfo[] files = directoryInfo.GetFiles(searchPattern, SearchOption.AllDirectories);
 				num2 += files.GetUpperBound(0) + 1;
-				FileInfo[] array3 = files;
-				for (int j = 0; j < array3.Length; j++)
+				foreach (FileInfo fileInfo in files)
 				{
-					FileInfo fileInfo = array3[j];
 					string[] array4 = CreateArray("", "", "", "", "");
 					frmSkin.PrintLabel("label", "progress", "Scanning " + ++num + " of " + num2 + " songs ...");
 					bool flag2 = false;
@@ -2881,10 +2855,9 @@ namespace FreewayUltra
 		{
 			string text = "";
 			int num = 0;
-			string[] array = wut;
-			foreach (string text2 in array)
+			foreach (string item in wut)
 			{
-				text = text + "\n[" + num++ + "] => " + text2;
+				text = text + "\n[" + num++ + "] => " + item;
 			}
 			return text;
 		}
@@ -3053,15 +3026,14 @@ namespace FreewayUltra
 
 		public static int FindForm(string formName)
 		{
-			int num = 0;
-			string[] array = formNames;
-			foreach (string text in array)
+			int index = 0;
+			foreach (string name in formNames)
 			{
-				if (text == formName)
+				if (name == formName)
 				{
-					return num;
+					return index;
 				}
-				num++;
+				index++;
 			}
 			return -1;
 		}
@@ -3216,9 +3188,7 @@ namespace FreewayUltra
 				{
 					int num2 = text.IndexOf('\u0005' + "vorbis", num);
 					text = text.Substring(num, num2 - num);
-					string[] array4 = text.Split(CreateArray(Convert.ToString('\0')), StringSplitOptions.RemoveEmptyEntries);
-					string[] array5 = array4;
-					foreach (string text2 in array5)
+					foreach (string text2 in text.Split(CreateArray(Convert.ToString('\0')), StringSplitOptions.RemoveEmptyEntries))
 					{
 						if (text2.Length < 6)
 						{

@@ -240,27 +240,27 @@ namespace FreewayUltra
 					{
 						Thread.Sleep(100);
 					}
-					int num = SpawnForm("visual", this);
-					string[] array = curFile.Split(CreateArray(Path.DirectorySeparatorChar.ToString()), StringSplitOptions.None);
-					string[] array2 = array[array.GetUpperBound(0)].Split(CreateArray("."), StringSplitOptions.None);
-					marquee.ChangeMarquee(string.Join(".", array2, 0, array2.GetUpperBound(0)), false);
-					int hWnd = (int)forms[num].Handle;
+					int visual = SpawnForm("visual", this);
+					string[] pathParts = curFile.Split(CreateArray(Path.DirectorySeparatorChar.ToString()), StringSplitOptions.None);
+					string[] nameParts = pathParts[pathParts.GetUpperBound(0)].Split(CreateArray("."), StringSplitOptions.None);
+					marquee.ChangeMarquee(string.Join(".", nameParts, 0, nameParts.GetUpperBound(0)), false);
+					int hWnd = (int)forms[visual].Handle;
 					videoWindow = win32.FindWindow("MPlayer - The Movie Player", "MPlayer");
 					win32.SetParent(videoWindow, hWnd);
-					win32.SetParent((int)forms[num].picBox[0].Handle, hWnd);
-					win32.MoveWindow(videoWindow, 0, 0, forms[num].Width, forms[num].Height, true);
-					int num5 = findPic("albumart");
-					if (num5 > -1)
+					win32.SetParent((int)forms[visual].picBox[0].Handle, hWnd);
+					win32.MoveWindow(videoWindow, 0, 0, forms[visual].Width, forms[visual].Height, true);
+					int artPic = findPic("albumart");
+					if (artPic > -1)
 					{
-						picBox[num5].ImageLocation = "skins/" + settings[0] + "/videoart.jpg";
+						picBox[artPic].ImageLocation = "skins/" + settings[0] + "/videoart.jpg";
 					}
 				}
 				else
 				{
-					int num2 = FindForm("visual");
+					int visual = FindForm("visual");
 					try
 					{
-						forms[num2].Hide();
+						forms[visual].Hide();
 					}
 					catch
 					{
@@ -275,15 +275,15 @@ namespace FreewayUltra
 					}
 					marquee.ChangeMarquee(curArtist + " - " + curTitle, false);
 					string albumArt = GetAlbumArt(curArtist, curAlbum, curFile);
-					int num3 = findPic("albumart");
-					if (num3 > -1)
+					int artPic = findPic("albumart");
+					if (artPic > -1)
 					{
-						picBox[num3].ImageLocation = albumArt;
+						picBox[artPic].ImageLocation = albumArt;
 					}
-					int num4 = forms[FindForm("curpls")].findPic("albumart");
-					if (num4 > -1)
+					int curplsArtPic = forms[FindForm("curpls")].findPic("albumart");
+					if (curplsArtPic > -1)
 					{
-						forms[FindForm("curpls")].picBox[num4].ImageLocation = albumArt;
+						forms[FindForm("curpls")].picBox[curplsArtPic].ImageLocation = albumArt;
 					}
 				}
 			}
@@ -594,29 +594,29 @@ namespace FreewayUltra
 					}
 					else if (frmSkin.HasInternet())
 					{
-						int num2 = SpawnForm("showtimes", this);
-						forms[num2].PrintLabel("label", "theater", menu.menuItem.Artist);
-						forms[num2].PrintLabel("label", "title", menu.menuItem.Title);
-						forms[num2].PrintLabel("label", "showtimes", menu.menuItem.Album, 0, wrap: true);
-						string text = GetUrl("http://us.wap.yahoo.com/p/movies/det?mid=" + menu.menuItem.Rating);
-						string[] array = text.Split(CreateArray("\n"), StringSplitOptions.RemoveEmptyEntries);
-						if (array.GetUpperBound(0) == -1)
+						int showtimes = SpawnForm("showtimes", this);
+						forms[showtimes].PrintLabel("label", "theater", menu.menuItem.Artist);
+						forms[showtimes].PrintLabel("label", "title", menu.menuItem.Title);
+						forms[showtimes].PrintLabel("label", "showtimes", menu.menuItem.Album, 0, wrap: true);
+						string page = GetUrl("http://us.wap.yahoo.com/p/movies/det?mid=" + menu.menuItem.Rating);
+						string[] lines = page.Split(CreateArray("\n"), StringSplitOptions.RemoveEmptyEntries);
+						if (lines.GetUpperBound(0) == -1)
 						{
 							frmSkin.OKBox("Error retrieving data.");
 						}
 						else
 						{
-							string[] array2 = new string[0];
-							foreach (string text2 in array)
+							string[] paragraphs = new string[0];
+							foreach (string line in lines)
 							{
-								if (text2.Contains("</p><p>Rated "))
+								if (line.Contains("</p><p>Rated "))
 								{
-									array2 = text2.Split(CreateArray("</p><p>"), StringSplitOptions.None);
+									paragraphs = line.Split(CreateArray("</p><p>"), StringSplitOptions.None);
 								}
 							}
-							if (array2.GetUpperBound(0) >= 3)
+							if (paragraphs.GetUpperBound(0) >= 3)
 							{
-								forms[num2].PrintLabel("label", "desc", "(" + array2[2] + ")  " + array2[3], 0, wrap: true);
+								forms[showtimes].PrintLabel("label", "desc", "(" + paragraphs[2] + ")  " + paragraphs[3], 0, wrap: true);
 							}
 						}
 					}
@@ -641,24 +641,24 @@ namespace FreewayUltra
 					else
 					{
 						index = 0;
-						int num3 = FindForm("curpls");
+						int curpls = FindForm("curpls");
 						if (shuffled)
 						{
 							forms[0].ClickButton("shuffle");
 						}
-						forms[num3].menu.MenuList.Clear();
+						forms[curpls].menu.MenuList.Clear();
 						foreach (SongInfo song in menu.MenuList)
 						{
 							if (index++ == menu.menuStart + menu.index)
 							{
-								Play(song, forms[num3].menu.MenuList.Count);
+								Play(song, forms[curpls].menu.MenuList.Count);
 							}
 							if (song.Type == 1)
 							{
-								forms[num3].menu.MenuList.Add(song);
+								forms[curpls].menu.MenuList.Add(song);
 							}
 						}
-						forms[num3].menu.DisplayMenu(0, "{TITLE}");
+						forms[curpls].menu.DisplayMenu(0, "{TITLE}");
 					}
 				}
 				else if (formName == "library")
@@ -688,37 +688,37 @@ namespace FreewayUltra
 			}
 			else if (command[0] == "shuffle")
 			{
-				int num4 = FindForm("curpls");
+				int curpls = FindForm("curpls");
 				shuffled = !shuffled;
 				if (shuffled)
 				{
 					Random random = new Random();
-					forms[num4].unShuffledPlayList = (ArrayList)forms[num4].menu.MenuList.Clone();
-					for (num = 0; num < forms[num4].menu.MenuList.Count; num++)
+					forms[curpls].unShuffledPlayList = (ArrayList)forms[curpls].menu.MenuList.Clone();
+					for (num = 0; num < forms[curpls].menu.MenuList.Count; num++)
 					{
-						object value2 = forms[num4].menu.MenuList[num];
-						int index2 = random.Next(0, forms[num4].menu.MenuList.Count);
-						forms[num4].menu.MenuList[num] = forms[num4].menu.MenuList[index2];
-						forms[num4].menu.MenuList[index2] = value2;
+						object swap = forms[curpls].menu.MenuList[num];
+						int other = random.Next(0, forms[curpls].menu.MenuList.Count);
+						forms[curpls].menu.MenuList[num] = forms[curpls].menu.MenuList[other];
+						forms[curpls].menu.MenuList[other] = swap;
 					}
 				}
 				else
 				{
-					forms[num4].UnShuffle();
+					forms[curpls].UnShuffle();
 				}
-				forms[num4].menu.DisplayMenu(0);
+				forms[curpls].menu.DisplayMenu(0);
 				plsIndex = -1;
 			}
 			else if (command[0] == "desktop")
 			{
 				forms[0].Capture = false;
 				forms[0].Hide();
-				frmSkin frmSkin = new frmSkin("desktopicon");
-				frmSkin.MouseDown += frmSkin.ShowFreeway;
-				frmSkin.Show();
-				win32.SetParent((int)frmSkin.Handle, 0);
-				frmSkin.Left = Screen.PrimaryScreen.Bounds.Width - frmSkin.Width;
-				frmSkin.Top = (Screen.PrimaryScreen.Bounds.Height - frmSkin.Height) / 2;
+				frmSkin desktopIcon = new frmSkin("desktopicon");
+				desktopIcon.MouseDown += desktopIcon.ShowFreeway;
+				desktopIcon.Show();
+				win32.SetParent((int)desktopIcon.Handle, 0);
+				desktopIcon.Left = Screen.PrimaryScreen.Bounds.Width - desktopIcon.Width;
+				desktopIcon.Top = (Screen.PrimaryScreen.Bounds.Height - desktopIcon.Height) / 2;
 			}
 			else if (command[0] == "queryartist" && curArtist != "")
 			{
@@ -754,8 +754,8 @@ namespace FreewayUltra
 			}
 			else if (command[0] == "key")
 			{
-				char[] array4 = (!shifted) ? keys1 : keys2;
-				oskEntry += array4[Convert.ToInt32(command[1])];
+				char[] keys = (!shifted) ? keys1 : keys2;
+				oskEntry += keys[Convert.ToInt32(command[1])];
 				PrintLabel("label", "input", oskEntry);
 				if (shifted && !capsLock)
 				{
@@ -860,9 +860,9 @@ namespace FreewayUltra
 				}
 				else
 				{
-					int num5 = FindForm("library");
-					forms[num5].Show();
-					forms[num5].BringToFront();
+					int lib = FindForm("library");
+					forms[lib].Show();
+					forms[lib].BringToFront();
 					library.libFunction = LIBFN_PLAYLIST;
 				}
 			}
@@ -900,9 +900,9 @@ namespace FreewayUltra
 			}
 			else if (command[0] == "library")
 			{
-				int num6 = FindForm("library");
-				forms[num6].Show();
-				forms[num6].BringToFront();
+				int lib = FindForm("library");
+				forms[lib].Show();
+				forms[lib].BringToFront();
 				library.libFunction = LIBFN_NORMAL;
 			}
 			else if (command[0] == "play")

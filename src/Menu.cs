@@ -84,7 +84,7 @@ namespace FreewayUltra {
                 menu[a - 1] = "";
             }
             if (MenuList.Count == 0) owner.PrintLabel("label", "page", "0/0");
-            else owner.PrintLabel("label", "page", (int)(start / displayItems) + 1 + "/" + Math.Ceiling((double)MenuList.Count / (double)displayItems));
+            else owner.PrintLabel("label", "page", start / displayItems + 1 + "/" + Math.Ceiling((double)MenuList.Count / displayItems));
         }
     }
 }

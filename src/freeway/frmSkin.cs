@@ -330,7 +330,7 @@ namespace FreewayUltra
 
 		public void ClickButton(string action)
 		{
-			ObjectInfo objInfo = frmSkin.GetButtonByAction(skinInfo, action);
+			ObjectInfo objInfo = GetButtonByAction(skinInfo, action);
 			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, objInfo.Left + 1, objInfo.Top + 1, 0);
 			frmSkin_MouseDown(new object(), e);
 		}
@@ -365,7 +365,7 @@ namespace FreewayUltra
 			if (info.Action == "progressbar")
 			{
 				lastElapsed = elapsed;
-				elapsed = (double)(x - pbl) / (double)pbw * curLength;
+				elapsed = (double)(x - pbl) / pbw * curLength;
 				SWMplayer.Write("seek " + Math.Round(elapsed) + " 2\n");
 				return;
 			}
@@ -375,13 +375,13 @@ namespace FreewayUltra
 			{
 				if (info.dirHighlight)
 				{
-					num = (int)(100.0 * (double)(y - info.Top) / (double)info.Height);
-					PaintMouseDown(info, -1, (int)((double)num * (double)info.Height / 100.0));
+					num = (int)(100.0 * (y - info.Top) / info.Height);
+					PaintMouseDown(info, -1, (int)(num * info.Height / 100.0));
 				}
 				else
 				{
-					num = (int)(100.0 * (double)(x - info.Left) / (double)info.Width);
-					PaintMouseDown(info, (int)((double)num * (double)info.Width / 100.0), -1);
+					num = (int)(100.0 * (x - info.Left) / info.Width);
+					PaintMouseDown(info, (int)(num * info.Width / 100.0), -1);
 				}
 			}
 			else
@@ -988,8 +988,8 @@ namespace FreewayUltra
 				wHeight = tHeight;
 				if (settings[17] == "1")
 				{
-					xMult = (double)Screen.PrimaryScreen.Bounds.Width / (double)tWidth;
-					yMult = (double)Screen.PrimaryScreen.Bounds.Height / (double)tHeight;
+					xMult = (double)Screen.PrimaryScreen.Bounds.Width / tWidth;
+					yMult = (double)Screen.PrimaryScreen.Bounds.Height / tHeight;
 					content[0] = ScaleX(content[0]);
 					content[1] = ScaleY(content[1]);
 					content[2] = ScaleX(content[2]);
@@ -1403,7 +1403,7 @@ namespace FreewayUltra
 			{
 				text = settings[13];
 			}
-			if (directoryInfo.FullName.Length > 3 && (!(settings[10] == "0") || !(directoryInfo.FullName.ToLower() == text.ToLower())))
+			if (directoryInfo.FullName.Length > 3 && (settings[10] != "0" || directoryInfo.FullName.ToLower() != text.ToLower()))
 			{
 				songInfo.Type = 3;
 				songInfo.Filename = directoryInfo.Parent.FullName;
@@ -1418,7 +1418,7 @@ namespace FreewayUltra
 				songInfo.Title = "[" + directoryInfo2.Name + "]";
 				menu.MenuList.Add(songInfo);
 			}
-			if (bAlbumArt && ((menu.MenuList.Count == 1 && (!(settings[10] == "0") || !(directoryInfo.FullName.ToLower() == text.ToLower()))) || (menu.MenuList.Count == 0 && settings[10] == "0")))
+			if (bAlbumArt && ((menu.MenuList.Count == 1 && (settings[10] != "0" || directoryInfo.FullName.ToLower() != text.ToLower())) || (menu.MenuList.Count == 0 && settings[10] == "0")))
 			{
 				ShowAlbum();
 				BrowseFiles(directoryInfo.Parent.FullName, '\0' + "pictures");
@@ -1440,7 +1440,7 @@ namespace FreewayUltra
 						menu.MenuList.Add(songInfo);
 					}
 				}
-				if (directoryInfo.FullName.Length > 3 && (!(settings[10] == "0") || !(directoryInfo.FullName.ToLower() == text.ToLower())))
+				if (directoryInfo.FullName.Length > 3 && (settings[10] != "0" || directoryInfo.FullName.ToLower() != text.ToLower()))
 				{
 					menu.MenuList.Sort(1, menu.MenuList.Count - 1, new SortClass(LIBST_SONG, true));
 				}
@@ -1626,7 +1626,7 @@ namespace FreewayUltra
 			int y = DeScaleY(e.Y);
 			frmSkin.GetButtonFromXY(x, y, skinInfo, out ObjectInfo info);
 			ObjectInfo objectInfo = ((iLastMM == -1) ? FakeObject() : ((ObjectInfo)skinInfo[iLastMM]));
-			if (!(objectInfo.Action == info.Action) || objectInfo.Action == null)
+			if (objectInfo.Action != info.Action || objectInfo.Action == null)
 			{
 				if (info.Action == "progressbar")
 				{
@@ -1724,8 +1724,8 @@ namespace FreewayUltra
 					IntPtr hdc2 = GetHdc(ref _picBg, 8);
 					IntPtr hdc3 = GetHdc(ref picOn, 3);
 					IntPtr hdc4 = GetHdc(ref _picOn, 6);
-					int nXSrc = pbl + (int)Math.Ceiling(lastElapsed / curLength * (double)pbw);
-					int num3 = (int)Math.Ceiling((elapsed - lastElapsed) / curLength * (double)pbw);
+					int nXSrc = pbl + (int)Math.Ceiling(lastElapsed / curLength * pbw);
+					int num3 = (int)Math.Ceiling((elapsed - lastElapsed) / curLength * pbw);
 					win32.BitBlt(hdc, nXSrc, pbt, num3, pbh, hdc3, nXSrc, pbt, win32.TernaryRasterOperations.SRCCOPY);
 					win32.BitBlt(hdc2, nXSrc, pbt, num3, pbh, hdc4, nXSrc, pbt, win32.TernaryRasterOperations.SRCCOPY);
 					ReleaseHdc(ref picOn, 3);
@@ -1739,8 +1739,8 @@ namespace FreewayUltra
 					IntPtr hdc2 = GetHdc(ref _picBg, 8);
 					IntPtr hdc3 = GetHdc(ref picOff, 2);
 					IntPtr hdc4 = GetHdc(ref _picOff, 5);
-					int nXSrc2 = pbl + (int)Math.Ceiling(elapsed / curLength * (double)pbw);
-					int num4 = (int)Math.Ceiling((lastElapsed - elapsed) / curLength * (double)pbw);
+					int nXSrc2 = pbl + (int)Math.Ceiling(elapsed / curLength * pbw);
+					int num4 = (int)Math.Ceiling((lastElapsed - elapsed) / curLength * pbw);
 					win32.BitBlt(hdc, nXSrc2, pbt, num4, pbh, hdc3, nXSrc2, pbt, win32.TernaryRasterOperations.SRCCOPY);
 					win32.BitBlt(hdc2, nXSrc2, pbt, num4, pbh, hdc4, nXSrc2, pbt, win32.TernaryRasterOperations.SRCCOPY);
 					ReleaseHdc(ref picOff, 2);
@@ -1909,7 +1909,7 @@ namespace FreewayUltra
 			{
 				int index2 = menuitem.Index;
 				SongInfo value = (SongInfo)Library.AllSongs[index2];
-				curPlays = (value.Plays = value.Plays + 1);
+				curPlays = ++value.Plays;
 				forms[0].PrintLabel("label", "totalplays", "Total Plays:  " + curPlays);
 				curTitle = value.Title;
 				forms[0].PrintLabel("label", "title", value.Title);
@@ -1924,7 +1924,7 @@ namespace FreewayUltra
 				{
 					if (item.Action == "rating")
 					{
-						forms[0].PaintMouseDown(item, (int)((double)item.Width / 100.0 * Convert.ToInt32(value.Rating)), -1);
+						forms[0].PaintMouseDown(item, (int)(item.Width / 100.0 * Convert.ToInt32(value.Rating)), -1);
 						break;
 					}
 				}
@@ -1964,8 +1964,8 @@ namespace FreewayUltra
 			IntPtr hdc2 = GetHdc(ref _picBg, 8);
 			IntPtr hdc3 = GetHdc(ref picOff, 2);
 			IntPtr hdc4 = GetHdc(ref _picOff, 5);
-			int nXSrc = pbl + (int)Math.Ceiling(elapsed / curLength * (double)pbw);
-			int num = (int)Math.Ceiling((lastElapsed - elapsed) / curLength * (double)pbw);
+			int nXSrc = pbl + (int)Math.Ceiling(elapsed / curLength * pbw);
+			int num = (int)Math.Ceiling((lastElapsed - elapsed) / curLength * pbw);
 			win32.BitBlt(hdc, nXSrc, pbt, num, pbh, hdc3, nXSrc, pbt, win32.TernaryRasterOperations.SRCCOPY);
 			win32.BitBlt(hdc2, nXSrc, pbt, num, pbh, hdc4, nXSrc, pbt, win32.TernaryRasterOperations.SRCCOPY);
 			ReleaseHdc(ref picOff, 2);
@@ -2145,7 +2145,7 @@ namespace FreewayUltra
 			}
 			else
 			{
-				PrintLabel("label", "page", start / numPicBoxes + 1 + "/" + Math.Ceiling((double)arrayList.Count / (double)numPicBoxes));
+				PrintLabel("label", "page", start / numPicBoxes + 1 + "/" + Math.Ceiling((double)arrayList.Count / numPicBoxes));
 			}
 			int num = start;
 			while (num - start < numPicBoxes && num < arrayList.Count)
@@ -2175,7 +2175,7 @@ namespace FreewayUltra
 			{
 				volume = 0;
 			}
-			forms[0].marquee.ChangeMarquee("Volume: " + Math.Round((double)volume / ((double)num / 100.0)) + "%", true);
+			forms[0].marquee.ChangeMarquee("Volume: " + Math.Round(volume / (num / 100.0)) + "%", true);
 			SWMplayer.Write("volume " + volume + " 1\n");
 		}
 
@@ -2221,7 +2221,7 @@ namespace FreewayUltra
 			{
 				return;
 			}
-			if (lastClick[(int)info.ButtonClass].Action != info.Action || info.buttonToggleable || info.Action == "rating")
+			if (lastClick[info.ButtonClass].Action != info.Action || info.buttonToggleable || info.Action == "rating")
 			{
 				bool flag = false;
 				ObjectInfo value;
@@ -2275,7 +2275,7 @@ namespace FreewayUltra
 					ReleaseHdc(ref _picDown, 4);
 				}
 				Redraw();
-				lastClick[(int)info.ButtonClass] = info;
+				lastClick[info.ButtonClass] = info;
 				iLastMM = info.Index;
 			}
 		}
@@ -2553,7 +2553,7 @@ namespace FreewayUltra
 				{
 					break;
 				}
-				if (!(xmlTextReader.Name == ""))
+				if (xmlTextReader.Name != "")
 				{
 					if (flag)
 					{
@@ -2583,7 +2583,7 @@ namespace FreewayUltra
 							{
 								fontStyle |= FontStyle.Underline;
 							}
-							objectInfo.Font = new Font(new FontFamily(xmlTextReader.GetAttribute("font")), (float)Convert.ToInt32(xmlTextReader.GetAttribute("size")), fontStyle);
+							objectInfo.Font = new Font(new FontFamily(xmlTextReader.GetAttribute("font")), Convert.ToInt32(xmlTextReader.GetAttribute("size")), fontStyle);
 							int red = int.Parse(xmlTextReader.GetAttribute("color").Substring(0, 2), NumberStyles.HexNumber);
 							int green = int.Parse(xmlTextReader.GetAttribute("color").Substring(2, 2), NumberStyles.HexNumber);
 							int blue = int.Parse(xmlTextReader.GetAttribute("color").Substring(4, 2), NumberStyles.HexNumber);
@@ -2646,22 +2646,22 @@ namespace FreewayUltra
 
 		public static int ScaleX(int pixels)
 		{
-			return (int)(xMult * (double)pixels);
+			return (int)(xMult * pixels);
 		}
 
 		public static int ScaleY(int pixels)
 		{
-			return (int)(yMult * (double)pixels);
+			return (int)(yMult * pixels);
 		}
 
 		public static int DeScaleX(int pixels)
 		{
-			return (int)((double)pixels / xMult);
+			return (int)(pixels / xMult);
 		}
 
 		public static int DeScaleY(int pixels)
 		{
-			return (int)((double)pixels / yMult);
+			return (int)(pixels / yMult);
 		}
 
 		public static void PositionForm(frmSkin frm)
@@ -2795,7 +2795,7 @@ namespace FreewayUltra
 						CreateAttribute(ref xd, ref xmlElement, "y", songInfo.Year);
 						CreateAttribute(ref xd, ref xmlElement, "r", "000");
 						CreateAttribute(ref xd, ref xmlElement, "p", "00000");
-						CreateAttribute(ref xd, ref xmlElement, "i", songInfo.Time.ToString().PadLeft(9, '0'));
+						CreateAttribute(ref xd, ref xmlElement, "i", songInfo.Time.PadLeft(9, '0'));
 						xd.DocumentElement.AppendChild(xmlElement);
 						Library.AllSongs.Add(songInfo);
 					}
@@ -2971,7 +2971,7 @@ namespace FreewayUltra
 			int i;
 			for (i = 1; i < 100; i++)
 			{
-				if (!(formNames[i] == formName))
+				if (formNames[i] != formName)
 				{
 					continue;
 				}
@@ -3063,7 +3063,7 @@ namespace FreewayUltra
 					fileStream.Close();
 					return array2;
 				}
-				int offset = (int)array3[num] * 256 + array3[num + 1];
+				int offset = array3[num] * 256 + array3[num + 1];
 				char[] array4 = new char[1024];
 				fileStream.Seek(offset, SeekOrigin.Begin);
 				streamReader.ReadBlock(array4, 0, 1024);

@@ -1001,9 +1001,8 @@ namespace FreewayUltra
 				marquee = new Marquee(this, lblMarquee);
 			}
 			int num = 0;
-			foreach (object item in skinInfo)
+			foreach (ObjectInfo objectInfo in skinInfo)
 			{
-				ObjectInfo objectInfo = (ObjectInfo)item;
 				if (objectInfo.Type == "picture")
 				{
 					numPicBoxes++;
@@ -1856,19 +1855,18 @@ namespace FreewayUltra
 			plsIndex += cuanto;
 			if (plsIndex >= forms[form].menu.menuStart + forms[form].menu.displayItems || plsIndex <= forms[form].menu.menuStart)
 			{
-				int num = plsIndex;
-				forms[form].menu.DisplayMenu(num);
+				forms[form].menu.DisplayMenu(plsIndex);
 			}
-			int num2 = plsIndex - forms[form].menu.menuStart + 1;
-			foreach (ObjectInfo skinInfo in forms[form].skinInfo)
+			int item = plsIndex - forms[form].menu.menuStart + 1;
+			foreach (ObjectInfo button in forms[form].skinInfo)
 			{
-				if (skinInfo.Type == "button" && skinInfo.Action == "menu" + num2)
+				if (button.Type == "button" && button.Action == "menu" + item)
 				{
-					forms[form].PaintMouseDown(skinInfo);
+					forms[form].PaintMouseDown(button);
 					break;
 				}
 			}
-			forms[form].ParseClick(CreateArray("menu" + num2), 0);
+			forms[form].ParseClick(CreateArray("menu" + item), 0);
 		}
 
 		public void Play(string fileName)
@@ -2310,9 +2308,8 @@ namespace FreewayUltra
 			{
 				shifted = !shifted;
 				char[] array = (!shifted) ? keys1 : keys2;
-				foreach (object item in skinInfo)
+				foreach (ObjectInfo objectInfo in skinInfo)
 				{
-					ObjectInfo objectInfo = (ObjectInfo)item;
 					if (objectInfo.Type == "label" && objectInfo.Name != null && objectInfo.Name.StartsWith("key "))
 					{
 						ObjectInfo lbl = objectInfo;
@@ -2939,12 +2936,11 @@ namespace FreewayUltra
 
 		public static ObjectInfo GetButtonByAction(ArrayList skinInfo, string action)
 		{
-			foreach (object skinInfo2 in skinInfo)
+			foreach (ObjectInfo button in skinInfo)
 			{
-				ObjectInfo result = (ObjectInfo)skinInfo2;
-				if (result.Action == action)
+				if (button.Action == action)
 				{
-					return result;
+					return button;
 				}
 			}
 			return default(ObjectInfo);
@@ -2952,14 +2948,13 @@ namespace FreewayUltra
 
 		public static void GetButtonFromXY(int x, int y, ArrayList skinInfo, out ObjectInfo info)
 		{
-			foreach (object skinInfo2 in skinInfo)
+			foreach (ObjectInfo button in skinInfo)
 			{
-				ObjectInfo result = (ObjectInfo)skinInfo2;
-				if (result.Type != "button" || x < result.Left || x > result.Left + result.Width || y < result.Top || y > result.Top + result.Height)
+				if (button.Type != "button" || x < button.Left || x > button.Left + button.Width || y < button.Top || y > button.Top + button.Height)
 				{
 					continue;
 				}
-				info = result;
+				info = button;
 				return;
 			}
 			info = default(ObjectInfo);
@@ -3233,17 +3228,17 @@ namespace FreewayUltra
 
 		public static void ClipWindow(IntPtr hwnd, int left, int top, int width, int height, int wWidth, int wHeight)
 		{
-			IntPtr intPtr = win32.CreateRectRgn(0, 0, left + width, top);
-			IntPtr intPtr2 = win32.CreateRectRgn(0, top, left, wHeight);
-			IntPtr hSrcRgn = win32.CreateRectRgn(left + width, 0, wWidth, top + height);
-			IntPtr hSrcRgn2 = win32.CreateRectRgn(left, top + height, wWidth, wHeight);
-			win32.CombineRegion(intPtr2, intPtr2, intPtr, 3);
-			win32.CombineRegion(intPtr2, intPtr2, hSrcRgn, 3);
-			win32.CombineRegion(intPtr2, intPtr2, hSrcRgn2, 3);
-			win32.SetWindowRgn(hwnd, intPtr2, true);
-			win32.DeleteObject(intPtr);
-			win32.DeleteObject(hSrcRgn);
-			win32.DeleteObject(hSrcRgn2);
+			IntPtr topRgn = win32.CreateRectRgn(0, 0, left + width, top);
+			IntPtr region = win32.CreateRectRgn(0, top, left, wHeight);
+			IntPtr rightRgn = win32.CreateRectRgn(left + width, 0, wWidth, top + height);
+			IntPtr bottomRgn = win32.CreateRectRgn(left, top + height, wWidth, wHeight);
+			win32.CombineRegion(region, region, topRgn, 3);
+			win32.CombineRegion(region, region, rightRgn, 3);
+			win32.CombineRegion(region, region, bottomRgn, 3);
+			win32.SetWindowRgn(hwnd, region, true);
+			win32.DeleteObject(topRgn);
+			win32.DeleteObject(rightRgn);
+			win32.DeleteObject(bottomRgn);
 		}
 
 		[STAThread]
@@ -3410,9 +3405,8 @@ namespace FreewayUltra
 			PopulateLibrary();
 			ObjectInfo lblMarquee = default(ObjectInfo);
 			ArrayList skinInfo = frmSkin.GetSkinInfo("general", out int _, ref lblMarquee, ref lblMarquee, ref lblMarquee);
-			foreach (object item in skinInfo)
+			foreach (ObjectInfo objectInfo in skinInfo)
 			{
-				ObjectInfo objectInfo = (ObjectInfo)item;
 				if (objectInfo.Type == "content")
 				{
 					content[0] = objectInfo.Left;

@@ -1156,21 +1156,21 @@ namespace FreewayUltra
 			}
 			else if (formName == "gps")
 			{
-				string text = "";
-				string text2 = "";
+				string className = "";
+				string windowName = "";
 				Process process = new Process();
 				if (settings[7] == "iguidance")
 				{
 					process.StartInfo.FileName = settings[4];
 					process.StartInfo.Arguments = "nowarning";
-					text = "IntellinavWCls";
-					text2 = "iGuidance";
+					className = "IntellinavWCls";
+					windowName = "iGuidance";
 				}
 				else if (settings[7] == "freedrive")
 				{
 					process.StartInfo.FileName = settings[5];
-					text = "ThunderRT6FormDC";
-					text2 = "FreeDrive";
+					className = "ThunderRT6FormDC";
+					windowName = "FreeDrive";
 				}
 				else if (settings[7] == "mappoint")
 				{
@@ -1185,21 +1185,20 @@ namespace FreewayUltra
 				{
 					process.StartInfo.UseShellExecute = false;
 					process.Start();
-					while (text2 != "" && win32.FindWindow(text, text2) == 0)
+					while (windowName != "" && win32.FindWindow(className, windowName) == 0)
 					{
 						Thread.Sleep(100);
 					}
-					int num3 = win32.FindWindow(text, text2);
-					GPSWindow = num3;
-					win32.SetParent(num3, (int)Handle);
-					win32.SetWindowLong((IntPtr)num3, -16, 369098752);
+					GPSWindow = win32.FindWindow(className, windowName);
+					win32.SetParent(GPSWindow, (int)Handle);
+					win32.SetWindowLong((IntPtr)GPSWindow, -16, 369098752);
 					if (settings[7] == "iguidance")
 					{
 						win32.PostMessage((IntPtr)win32.FindWindow("#32770", "Warning"), 16, 0, 0);
-						win32.PostMessage((IntPtr)win32.FindWindowEx(num3, 0, "AfxControlBar42s", null), 16, 0, 0);
-						win32.PostMessage((IntPtr)win32.FindWindowEx(num3, 0, "msctls_statusbar32", null), 16, 0, 0);
+						win32.PostMessage((IntPtr)win32.FindWindowEx(GPSWindow, 0, "AfxControlBar42s", null), 16, 0, 0);
+						win32.PostMessage((IntPtr)win32.FindWindowEx(GPSWindow, 0, "msctls_statusbar32", null), 16, 0, 0);
 					}
-					win32.MoveWindow(num3, 0, 0, ScaleX(tWidth), ScaleY(tHeight), true);
+					win32.MoveWindow(GPSWindow, 0, 0, ScaleX(tWidth), ScaleY(tHeight), true);
 				}
 			}
 			else if (formName == "video")

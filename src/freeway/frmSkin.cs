@@ -1097,7 +1097,7 @@ namespace FreewayUltra
 					frmSkin.OKBox("Error retrieving weather information.");
 					return;
 				}
-				int num2 = 1;
+				int forecast = 1;
 				while (xmlTextReader.Read())
 				{
 					if (xmlTextReader.NodeType.ToString() == "Element")
@@ -1142,9 +1142,9 @@ namespace FreewayUltra
 						}
 						else if (xmlTextReader.Name == "yweather:forecast")
 						{
-							picBox[findPic("forecast" + num2)].ImageLocation = "skins/" + settings[0] + "/weather/" + xmlTextReader.GetAttribute("code") + ".png";
-							PrintLabel("label", "day" + num2, xmlTextReader.GetAttribute("day"));
-							PrintLabel("label", "temp" + num2++, xmlTextReader.GetAttribute("high") + '°' + "/" + xmlTextReader.GetAttribute("low") + '°');
+							picBox[findPic("forecast" + forecast)].ImageLocation = "skins/" + settings[0] + "/weather/" + xmlTextReader.GetAttribute("code") + ".png";
+							PrintLabel("label", "day" + forecast, xmlTextReader.GetAttribute("day"));
+							PrintLabel("label", "temp" + forecast++, xmlTextReader.GetAttribute("high") + '°' + "/" + xmlTextReader.GetAttribute("low") + '°');
 						}
 					}
 				}
@@ -1216,10 +1216,10 @@ namespace FreewayUltra
 						StreamReader streamReader = new StreamReader("resume.fpl");
 						while (streamReader.Peek() != -1)
 						{
-							int num4 = Convert.ToInt32(streamReader.ReadLine());
-							if (num4 > -1)
+							int song = Convert.ToInt32(streamReader.ReadLine());
+							if (song > -1)
 							{
-								menu.MenuList.Add(Library.AllSongs[num4]);
+								menu.MenuList.Add(Library.AllSongs[song]);
 							}
 						}
 						streamReader.Close();
@@ -1460,7 +1460,7 @@ namespace FreewayUltra
 			Font font = lbl.Font;
 			Brush brush = lbl.Brush;
 			int num = GetStringWidth(lbl.Caption, font);
-			int num2 = GetStringHeight(lbl.Caption, font);
+			int lineHeight = GetStringHeight(lbl.Caption, font);
 			if (lbl.Width == -1)
 			{
 				lbl.Width = num;
@@ -1470,23 +1470,23 @@ namespace FreewayUltra
 			if (lbl.Type != "marquee")
 			{
 				int width = lbl.Width;
-				string text2 = "";
+				string line = "";
 				if (wrap)
 				{
 					while (GetStringWidth(text, font) > width)
 					{
-						text2 = text;
-						string[] array = text.Split(CreateArray(" "), StringSplitOptions.None);
-						for (int num3 = array.GetUpperBound(0); num3 >= 0 && GetStringWidth(text2, font) > width; num3--)
+						line = text;
+						string[] words = text.Split(CreateArray(" "), StringSplitOptions.None);
+						for (int lastWord = words.GetUpperBound(0); lastWord >= 0 && GetStringWidth(line, font) > width; lastWord--)
 						{
-							text2 = string.Join(" ", array, 0, num3 + 1);
+							line = string.Join(" ", words, 0, lastWord + 1);
 						}
-						if (text2 == text)
+						if (line == text)
 						{
 							break;
 						}
-						text = text.Substring(text2.Length + 1);
-						arrayList.Add(text2);
+						text = text.Substring(line.Length + 1);
+						arrayList.Add(line);
 					}
 					arrayList.Add(text);
 				}
@@ -1511,24 +1511,24 @@ namespace FreewayUltra
 			{
 				lbl.Height = GetStringHeight(text, font) * arrayList.Count;
 			}
-			int num4 = 0;
+			int lines = 0;
 			foreach (string item in arrayList)
 			{
-				int num5 = lbl.Top + num2 * num4;
-				if (num5 > lbl.Top + lbl.Height)
+				int y = lbl.Top + lineHeight * lines;
+				if (y > lbl.Top + lbl.Height)
 				{
 					break;
 				}
-				num4++;
+				lines++;
 				num = GetStringWidth(item, font);
-				int num7 = lbl.Left + offset;
+				int x = lbl.Left + offset;
 				if (lbl.Align == 2)
 				{
-					num7 += (lbl.Width - num) / 2;
+					x += (lbl.Width - num) / 2;
 				}
 				else if (lbl.Align == 1)
 				{
-					num7 += lbl.Width - num;
+					x += lbl.Width - num;
 				}
 				if (lbl.Type != "marquee")
 				{
@@ -1554,10 +1554,10 @@ namespace FreewayUltra
 						ReleaseHdc(ref picOn, 3);
 						ReleaseHdc(ref _picOn, 6);
 					}
-					picOff.DrawString(item, font, brush, num7, num5);
-					picOn.DrawString(item, font, brush, num7, num5);
-					picDown.DrawString(item, font, brush, num7, num5);
-					picBg.DrawString(item, font, brush, num7, num5);
+					picOff.DrawString(item, font, brush, x, y);
+					picOn.DrawString(item, font, brush, x, y);
+					picDown.DrawString(item, font, brush, x, y);
+					picBg.DrawString(item, font, brush, x, y);
 				}
 				else
 				{

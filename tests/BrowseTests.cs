@@ -8,7 +8,7 @@ using FreewayUltra;
 using Xunit;
 
 namespace FreewayUltra.Tests {
-    // Jobs 7, 8, 10, 11, 12: file browsers, pictures, on-screen keyboard, search, lock.
+    // File browsers, pictures, on-screen keyboard, search, lock.
     [Collection("Program")]
     public class BrowseTests {
         readonly ProgramFixture program;

@@ -7,7 +7,7 @@ using FreewayUltra;
 using Xunit;
 
 namespace FreewayUltra.Tests {
-    // Jobs 9 and 15: another program's window placed inside a Freeway screen.
+    // Another program's window placed inside a Freeway screen: mplayer's video, the GPS program.
     [Collection("Program")]
     public class VisualTests {
         readonly ProgramFixture program;

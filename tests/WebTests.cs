@@ -8,7 +8,7 @@ using FreewayUltra;
 using Xunit;
 
 namespace FreewayUltra.Tests {
-    // Jobs 13 and 14 and job 4's album art, against the web services stand-in reached as the http proxy.
+    // Weather, movie showtimes and album art, against the web services stand-in reached as the http proxy.
     [Collection("Program")]
     public class WebTests : IDisposable {
         static int port;

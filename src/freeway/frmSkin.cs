@@ -2082,6 +2082,7 @@ namespace FreewayUltra
 		{
 			if (handlerArgs[0] == "yes")
 			{
+				pMplayer.OutputDataReceived -= OutputDataReceived;
 				SWMplayer.Write("quit\n");
 				StreamWriter streamWriter = new StreamWriter("resume.fpl");
 				foreach (SongInfo song in forms[FindForm("curpls")].menu.MenuList)
